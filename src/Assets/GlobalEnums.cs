@@ -1,0 +1,7 @@
+public enum TextTransformType
+{
+	Normal,
+	Capitalize,
+	Lowercase,
+	Uppercase
+}

@@ -1,0 +1,365 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Valve.VR;
+
+public class zenvevo_ChargeNew : MonoBehaviour {
+
+	public int index;
+	public bool _selected;
+	public Vector3 _position3d;
+
+	zenvevo_SelectedMode _mode;
+	zenvevo_destructibleFieldNew _field;
+
+	Mesh[] linemesh = new Mesh[6];
+   
+    // effects
+    [SerializeField]
+    private ParticleSystem _particle2d;
+    [SerializeField]
+    private ParticleSystem _particle3d;
+
+    // visual representation
+    [SerializeField]
+	private GameObject _mesh;
+
+    public float _diameter;
+    public float _length;
+    public float _explosiveLength;
+    public float _angle;
+    public float _delay;
+    public float _totalDelay;
+
+    public float _force;
+
+    public bool _connected;
+    public bool _connectingCharges;
+    public bool _needsRecalculation;
+    public List<zenvevo_ChargeNew> _connectedCharges;
+    public LineRenderer[] _connectionLines;
+    [SerializeField]
+    private Material _lineRendererMaterial;
+
+    public bool _exploded;
+
+    private void Awake()
+    {
+        _connectedCharges = new List<zenvevo_ChargeNew>();
+
+		_mode = FindObjectOfType<zenvevo_SelectedMode>();
+		_field = FindObjectOfType<zenvevo_destructibleFieldNew>();
+        InitLineRenderers();
+    }
+
+
+    private void Update()
+    {
+        if(_connectingCharges)
+            ConnectCharge();
+
+        UpdateLineRenderers();
+		
+		UpdateMesh();
+		
+		_force = (_length * _diameter * _explosiveLength) / 50000f;
+		_position3d = zenvevo_GameWorld.GetOffsetRotation() * (new Vector3(-transform.position.x, 0f, -transform.position.y)) + zenvevo_GameWorld.GetOffset();
+    }
+
+    private void InitLineRenderers()
+    {
+        _connectionLines = new LineRenderer[6];
+        GameObject gameObject = new GameObject();
+        gameObject.transform.parent = transform;
+        gameObject.transform.name = "Linerenderer Container";
+        for (int i = 0; i < 6; i++)
+        {
+			linemesh[i] = new Mesh();
+            GameObject gameObject2 = new GameObject();
+            gameObject2.transform.parent = gameObject.transform;
+            gameObject2.transform.name = "Linerenderer";
+            _connectionLines[i] = gameObject2.AddComponent<LineRenderer>();
+            _connectionLines[i].widthMultiplier = 0.5f;
+            _connectionLines[i].material = _lineRendererMaterial;
+            _connectionLines[i].alignment = LineAlignment.TransformZ;
+            _connectionLines[i].enabled = false;
+            gameObject2.AddComponent<MeshCollider>();
+        }
+    }
+
+    private void ConnectCharge()
+    {
+        if (Input.GetKeyUp(KeyCode.Mouse0))
+        {
+            RaycastHit hitInfo;
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hitInfo))
+            {
+                zenvevo_ChargeNew zenvevo_ChargeNew = hitInfo.transform.GetComponent<zenvevo_ChargeNew>();
+                if (zenvevo_ChargeNew == null)
+                {
+                    zenvevo_ChargeNew = hitInfo.transform.GetComponentInParent<zenvevo_ChargeNew>();
+                    Debug.Log("Checking if parent has a charge component");
+                }
+                if (zenvevo_ChargeNew != null && hitInfo.transform.gameObject != gameObject && zenvevo_ChargeNew != this)
+                {
+                    if (!_connectedCharges.Contains(zenvevo_ChargeNew) && !zenvevo_ChargeNew._connectedCharges.Contains(this))
+                    {
+                        if (_connectedCharges.Count < 5)
+                        {
+                            _connectedCharges.Add(zenvevo_ChargeNew);
+                            Debug.Log("Connected");
+                        }
+                        else
+                        {
+                            for (int i = 0; i < 5; i++)
+                            {
+                                if (_connectedCharges[i] == null)
+                                {
+                                    _connectedCharges.RemoveAt(i);
+                                    _connectedCharges.Insert(i, zenvevo_ChargeNew);
+                                    Debug.Log("Connected");
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                    else
+                    {
+                        Debug.Log("No connections were made, already connected");
+                    }
+                }
+                else
+                {
+                    Debug.Log("No connections were made, invalid target or connections are full");
+                }
+            }
+            _connectingCharges = false;
+            zenvevo_blasterNew zenvevo_blasterNew = FindObjectOfType<zenvevo_blasterNew>();
+            if (zenvevo_blasterNew && zenvevo_blasterNew._connectedCharge)
+            {
+                zenvevo_blasterNew._connectedCharge.CheckConnection();
+                zenvevo_blasterNew._connectedCharge.CalculateDelay();
+            }
+        }
+    }
+
+    private void UpdateLineRenderers()
+    {
+        if (_connectingCharges)
+        {
+            _connectionLines[5].enabled = true;
+			if(_mode._viewMode == zenvevo_SelectedMode.ViewMode.Mode2D) {
+				_connectionLines[5].SetPosition(0, transform.position + Vector3.forward * 1.5f);
+	            _connectionLines[5].SetPosition(1, Camera.main.ScreenToWorldPoint(Input.mousePosition) + Vector3.forward * 1.5f);
+			} else {
+				float distance = Vector3.Distance(Camera.main.transform.position, _position3d);
+				Vector3 targetPoint = Camera.main.ScreenPointToRay(Input.mousePosition).GetPoint(distance);
+				_connectionLines[5].SetPosition(0, _position3d);
+				_connectionLines[5].SetPosition(1, targetPoint);
+			}
+        }
+        else
+        {
+            _connectionLines[5].enabled = false;
+        }
+        for (int i = 0; i < _connectedCharges.Count; i++)
+        {
+            MeshCollider component = _connectionLines[i].GetComponent<MeshCollider>();
+            if (_connectedCharges[i] != null)
+            {
+                _connectionLines[i].enabled = true;
+                _connectionLines[i].SetPosition(0, transform.position + Vector3.forward * 1.5f);
+                _connectionLines[i].SetPosition(1, _connectedCharges[i].transform.position + Vector3.forward * 1.5f);
+                _connectionLines[i].BakeMesh(linemesh[i], false);
+                component.transform.position = Vector3.zero;
+                component.sharedMesh = linemesh[i];
+            }
+            else
+            {
+                _connectionLines[i].enabled = false;
+                linemesh[i].Clear();
+            }
+        }
+    }
+	
+	private void UpdateMesh() {
+		Vector3 size = Vector3.one * _diameter / 200f;
+		size.y = .25f;
+		_mesh.transform.position = _position3d;
+		_mesh.transform.localScale = size;
+		_mesh.SetActive(!_exploded);
+	}
+
+    public void HideConnectionLines()
+    {
+        for (int i = 0; i < _connectedCharges.Count; i++)
+        {
+            _connectionLines[i].SetPosition(0, transform.position + Vector3.forward * 1.5f);
+            _connectionLines[i].SetPosition(1, transform.position + Vector3.forward * 1.5f);
+            _connectionLines[i].enabled = false;
+        }
+    }
+
+    public void RemoveConnection(int index)
+    {
+        if (index < 0)
+        {
+            return;
+        }
+        if (_connectedCharges[index] != null)
+        {
+            _connectedCharges.RemoveAt(index);
+            _connectedCharges.Insert(index, null);
+        }
+    }
+
+    public void CheckConnection()
+    {
+        if (_connectedCharges.Count > 0)
+        {
+            foreach (zenvevo_ChargeNew connectedCharge in _connectedCharges)
+            {
+                if (connectedCharge != null && !connectedCharge._connected)
+                {
+                    connectedCharge._connected = true;
+                    connectedCharge.CheckConnection();
+                }
+            }
+        }
+    }
+
+    public void CalculateDelay()
+    {
+        _needsRecalculation = false;
+        if (_connectedCharges.Count > 0)
+        {
+            foreach (zenvevo_ChargeNew connectedCharge in _connectedCharges)
+            {
+                if (connectedCharge != null && connectedCharge._needsRecalculation)
+                {
+                    connectedCharge._totalDelay = _totalDelay + connectedCharge._delay;
+                    connectedCharge.CalculateDelay();
+                }
+            }
+        }
+    }
+	
+	private void SpawnDebris()
+    {
+        float l = _length - (_length * (_explosiveLength / 100f));
+        l = Mathf.Clamp(l, 0, _length);
+        Vector3 e = (Vector3.up + transform.forward * (_angle / 30f));
+        
+        float debrisSize = 0.5f / _force;
+        debrisSize *= Random.Range(0.5f, 1.5f);
+        debrisSize = Mathf.Clamp(debrisSize, 0.01f, 0.5f);
+        int amount = Mathf.FloorToInt(1f / debrisSize);
+        amount = Mathf.RoundToInt(amount * Random.Range(0.5f, 1.5f));
+        for (int i = 0; i < amount; i++)
+        {
+            GameObject pooledDebris = zenvevo_debrisPool.SharedInstance.GetPooledObject();
+
+            if (pooledDebris != null)
+            {
+                Vector3 force;
+                if (l <= 0.5f && i <= amount / 2)
+                {
+                    force = Vector3.Normalize(Vector3.up + Vector3.left * Random.Range(-0.25f, 0.25f) + Vector3.forward * Random.Range(-0.25f, 0.25f) + Vector3.up * Random.Range(-0.25f, 0.25f));
+                }
+                else
+                {
+                    force = Vector3.Normalize(e + Vector3.left * Random.Range(-0.5f, 0.5f) + Vector3.forward * Random.Range(-0.5f, 0.5f) + Vector3.up * Random.Range(-0.5f, 0.5f));
+                }
+               
+                pooledDebris.SetActive(true);
+                Vector3 direction = new Vector3(UnityEngine.Random.value, (UnityEngine.Random.value * 2f), UnityEngine.Random.value);
+                pooledDebris.transform.position = _position3d + direction * UnityEngine.Random.Range(-2.5f, 2.5f);
+                pooledDebris.GetComponent<zenvevo_debris>().SetSize(debrisSize);
+
+                Rigidbody component = pooledDebris.GetComponent<Rigidbody>();
+                component.velocity = Vector3.zero;
+                component.rotation = Quaternion.identity;
+                component.AddForce(force * 3500f, ForceMode.Impulse);
+                Vector3 torque = new Vector3(Random.Range(-1, 1), (Random.Range(-1, 1)), (Random.Range(-1, 1)));
+                component.AddTorque((force + torque) * 7500f);
+            }
+        }
+    }
+
+    private IEnumerator Explode()
+    {
+    	_force = (_length * _diameter * _explosiveLength) / 50000f;
+    	
+    	FindObjectOfType<zenvevo_blasterNew>().StartConnecting();
+        yield return new WaitForSeconds(_totalDelay / 1000f);
+        if (_connected && _force > 0f)
+        {
+            Debug.Log(index + ": boom");
+			if(_mode._viewMode == zenvevo_SelectedMode.ViewMode.Mode2D) {
+				if(_particle2d) {
+					_particle2d.Play();
+				}
+			} else {
+				if(!_exploded) {
+					_exploded = true;
+					
+					if(_particle3d) {
+						_particle3d.transform.position = _position3d + Vector3.down * 15f;
+						_particle3d.Play();
+					}
+					
+					if(_field) {
+						Vector3Int position_local = Vector3Int.RoundToInt(((_position3d - _field.transform.position) / _field._voxelSize));
+						int length;
+						int radius;
+						CalculateEffect(out radius, out length);
+						_field.Explode(position_local.x, position_local.y, position_local.z, radius, length, Mathf.RoundToInt(_angle), _force);
+						if(_force >= 1f) {
+							SpawnDebris();
+						}
+					}
+				}
+			}
+        }
+    }
+	
+	private void CalculateEffect(out int radius, out int length) {
+		float maxCharge = 1522.5f;
+		float depth = (_explosiveLength * _length / 100f) * _diameter / maxCharge;
+		
+		// optimal
+		if(depth >= 0.9f && depth <= 1.1f) {
+			radius = Mathf.RoundToInt(_explosiveLength * _diameter / 2500f) + 1;
+			length = Mathf.RoundToInt(_length);
+		}
+		// too shallow
+		else if(depth >= 0.5f && depth < 0.9f) {
+			radius = Mathf.RoundToInt(_explosiveLength * _diameter / 5000f) + 1;
+			length = Mathf.RoundToInt(_length / Random.Range(1f, 3f));
+			_force /= 1.5f;
+		} else if(depth < 0.5f) {
+			radius = Mathf.RoundToInt(Random.value * _explosiveLength * _diameter / 7500f) + 1;
+			length = Mathf.RoundToInt(_length / 3f);
+			_force /= 2.5f;
+		// overshot
+		} else if(depth > 1.1f && depth <= 1.5f) {
+			radius = Mathf.RoundToInt((_explosiveLength * _diameter / 2000f) * Random.Range(1f, 1.25f)) + 1;
+			length = Mathf.RoundToInt((_length));
+			_force *= 1.25f;
+		}
+		// big overshoot
+		else if(depth > 1.5f) {
+			radius = Mathf.RoundToInt((_explosiveLength * _diameter / 1500f) * Random.Range(0.5f, 1.5f)) + 1;
+			length = Mathf.RoundToInt(_length + Random.value);
+			_force *= 1.5f;
+		} else {
+			radius = 0;
+			length = 0;
+		}
+	}
+
+    public void StartExplode()
+    {
+        StartCoroutine(Explode());
+    }
+}

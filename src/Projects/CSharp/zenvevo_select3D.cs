@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class zenvevo_select3D : MonoBehaviour
+{
+}

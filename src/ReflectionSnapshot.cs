@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.Audio;
+
+public struct ReflectionSnapshot
+{
+	public AudioMixerSnapshot mixerSnapshot;
+	public float fadeTime;
+}
