@@ -42,7 +42,7 @@ public class zenvevo_ChargeCreator : MonoBehaviour
 
         GetSnappedPosition();
 
-        if (_mode._chargeMode == ChargeMode.Create)
+        if (_mode._chargeMode == ChargeMode.createCharges)
         {
             if (Input.GetKeyDown(KeyCode.Mouse0) || Input.GetKey(KeyCode.Mouse0) && Input.GetKey(KeyCode.LeftShift))
             {

@@ -104,7 +104,7 @@ public class zenvevo_blasterNew : MonoBehaviour
     {
         if (_connecting)
         {
-            if (_mode._viewMode == ViewMode.View2D)
+            if (_mode._viewMode == ViewMode.view2D)
             {
                 _connectionLine.enabled = true;
 

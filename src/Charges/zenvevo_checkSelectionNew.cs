@@ -77,7 +77,7 @@ public class zenvevo_checkSelectionNew : MonoBehaviour
                                             if (ch != null)
                                             {
                                                 Debug.Log("LineComponent hit: " + ch);
-                                                if (mode._viewMode == ViewMode.View2D)
+                                                if (mode._viewMode == ViewMode.view2D)
                                                 {
                                                     ch.RemoveConnection(System.Array.IndexOf(ch._connectionLines, lr));
                                                 }

@@ -148,7 +148,7 @@ public class zenvevo_ChargeNew : MonoBehaviour {
         if (_connectingCharges)
         {
             _connectionLines[5].enabled = true;
-			if(_mode._viewMode == zenvevo_SelectedMode.ViewMode.Mode2D) {
+			if(_mode._viewMode == ViewMode.view2D) {
 				_connectionLines[5].SetPosition(0, transform.position + Vector3.forward * 1.5f);
 	            _connectionLines[5].SetPosition(1, Camera.main.ScreenToWorldPoint(Input.mousePosition) + Vector3.forward * 1.5f);
 			} else {
@@ -244,7 +244,7 @@ public class zenvevo_ChargeNew : MonoBehaviour {
         }
     }
 	
-	private void SpawnDebris()
+	internal static void SpawnDebris(Transform transform, Vector3 _position3d, float _length, float _explosiveLength, float _angle, float _force)
     {
         float l = _length - (_length * (_explosiveLength / 100f));
         l = Mathf.Clamp(l, 0, _length);
@@ -295,7 +295,7 @@ public class zenvevo_ChargeNew : MonoBehaviour {
         if (_connected && _force > 0f)
         {
             Debug.Log(index + ": boom");
-			if(_mode._viewMode == zenvevo_SelectedMode.ViewMode.Mode2D) {
+			if(_mode._viewMode == ViewMode.view2D) {
 				if(_particle2d) {
 					_particle2d.Play();
 				}
@@ -312,10 +312,10 @@ public class zenvevo_ChargeNew : MonoBehaviour {
 						Vector3Int position_local = Vector3Int.RoundToInt(((_position3d - _field.transform.position) / _field._voxelSize));
 						int length;
 						int radius;
-						CalculateEffect(out radius, out length);
+						CalculateEffect(_explosiveLength, _length, _diameter, ref _force, out radius, out length);
 						_field.Explode(position_local.x, position_local.y, position_local.z, radius, length, Mathf.RoundToInt(_angle), _force);
 						if(_force >= 1f) {
-							SpawnDebris();
+							SpawnDebris(transform, _position3d, _length, _explosiveLength, _angle, _force);
 						}
 					}
 				}
@@ -323,7 +323,7 @@ public class zenvevo_ChargeNew : MonoBehaviour {
         }
     }
 	
-	private void CalculateEffect(out int radius, out int length) {
+	internal static void CalculateEffect(float _explosiveLength, float _length, float _diameter, ref float _force, out int radius, out int length) {
 		float maxCharge = 1522.5f;
 		float depth = (_explosiveLength * _length / 100f) * _diameter / maxCharge;
 		

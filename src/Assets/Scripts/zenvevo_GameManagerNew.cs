@@ -20,7 +20,7 @@ public class zenvevo_GameManagerNew : MonoBehaviour {
 
 
     void Update () {
-		if(_mode._viewMode == zenvevo_SelectedMode.ViewMode.Mode2D) {
+		if(_mode._viewMode == ViewMode.view2D) {
 			ChangeTo2D();
 		} else {
 			ChangeTo3D();

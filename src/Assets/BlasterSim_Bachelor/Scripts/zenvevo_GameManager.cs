@@ -32,7 +32,7 @@ public class zenvevo_GameManager : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		if (_viewMode == ViewMode._2D)
+		if (_viewMode == ViewMode.view2D)
 		{
 			ChangeTo2D();
 		}

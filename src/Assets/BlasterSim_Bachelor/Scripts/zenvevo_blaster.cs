@@ -108,7 +108,7 @@ public class zenvevo_blaster : MonoBehaviour
 		if (_connecting)
 		{
 			
-			if (_gameManager.GetViewMode() == ViewMode._2D)
+			if (_gameManager.GetViewMode() == ViewMode.view2D)
 			{
 				_connectionLine.enabled = true;
 				_connectionLine.SetPosition(0, (transform.position + new Vector3( 0, 0, 1.5f)));

@@ -61,7 +61,7 @@ public class zenvevo_drawConnections : MonoBehaviour
 		if (_connectingCharges)
 		{
 			_connectionLines[5].enabled = true;
-			if (_gameManager.GetViewMode() == ViewMode._2D)
+			if (_gameManager.GetViewMode() == ViewMode.view2D)
 			{
 				_connectionLines[5].SetPosition(0, transform.position + new Vector3(0, 0, 1.5f));
 				_connectionLines[5].SetPosition(1, Camera.main.ScreenToWorldPoint(Input.mousePosition) + new Vector3(0, 0, 1.5f));
