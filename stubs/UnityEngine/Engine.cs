@@ -19,8 +19,8 @@ namespace UnityEngine
         private static bool _loading, _inFrame;
         private static string _pendingScene;
 
-        /// <summary>Set by Application.Quit: the host ends its loop.</summary>
-        public static bool QuitRequested { get; internal set; }
+        /// <summary>Set by Application.Quit: the host ends its loop (and clears it when it starts a game).</summary>
+        public static bool QuitRequested { get; set; }
 
         /// <summary>An object outside the scene (no Awake, no Update, not found), an original for Instantiate.</summary>
         public static GameObject Prefab(string name) => new GameObject(name) { _prefab = true };

@@ -71,7 +71,7 @@ namespace UnityEngine
                 return path;
             }
         }
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "Assets", "StreamingAssets");
         public static void Quit() => Engine.QuitRequested = true;
     }
 

@@ -1,0 +1,45 @@
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class PlayerTests
+{
+    [Fact]
+    public void TheSplashEndsInTheMenuOnItsOwnAndTheEditorButtonBuildsTheEditor()
+    {
+        Game.Start("Splash");
+        Game.Do("frames 200");
+        Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+        Game.Do("frames 30");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+
+        string output = Game.Do("click _editor", "screen");
+
+        Assert.Equal("ChargingV2", SceneManager.GetActiveScene().name);
+        Assert.Contains("zenvevo_modeText: Charging", output);
+        Assert.Contains("diameterText: 76 mm", output);
+    }
+
+    [Theory]
+    [InlineData("Splash")]
+    [InlineData("MainMenu")]
+    [InlineData("ChargingV2")]
+    [InlineData("BlastingVR2")]
+    [InlineData("Charging")]
+    public void EachSceneRunsSixHundredFramesWithoutAnError(string scene)
+    {
+        string output = Game.Start(scene) + Game.Do("frames 600");
+
+        Assert.DoesNotContain("Error", output);
+    }
+
+    [Fact]
+    public void AMistypedLineIsReportedAndTheReaderGoesOn()
+    {
+        Game.Start("MainMenu");
+
+        string output = Game.Do("jump", "click _nothing", "press Fnord", "# a comment", "click _exit");
+
+        Assert.Equal("Unknown command: jump\nUnknown object: _nothing\nCan't read: press Fnord\nExit\n", output.Replace("\r", ""));
+        Assert.False(Player.Command("frames"));
+    }
+}
