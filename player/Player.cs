@@ -17,11 +17,13 @@ public static class Player
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null && Command(line)) { }
     }
 
-    /// <summary>Builds the scene and runs its first frame, as Unity does before the user can act.</summary>
+    /// <summary>Starts the game as a new process would: builds the scene and runs its first frame, as Unity does before the user can act.</summary>
     public static void Start(string scene)
     {
         Scenes.Register();
         Engine.QuitRequested = false;
+        Time.timeScale = 1f;
+        Input.ResetInputAxes();
         SceneManager.LoadScene(scene);
         Frames(1);
     }

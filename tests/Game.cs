@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 
 // Plays the game as a user does: the player's scenes and its command reader, with the console read back.
 internal static class Game
@@ -11,6 +13,20 @@ internal static class Game
         foreach (string command in commands)
             Player.Command(command);
     });
+
+    // The charges on the field, in the order they were laid.
+    public static zenvevo_ChargeNew[] Charges() => UnityEngine.Object.FindObjectsOfType<zenvevo_ChargeNew>().OrderBy(c => c.index).ToArray();
+
+    // Whether a charge shows as selected (its sprite's highlight).
+    public static bool Highlighted(zenvevo_ChargeNew charge) =>
+        charge.GetComponentInChildren<zenvevo_chargeNewSprite>().GetComponent<Renderer>().material.GetInt("_selected") == 1;
+
+    public static void Near(Vector3 expected, Vector3 actual, float within = 0.01f) =>
+        Xunit.Assert.True(Vector3.Distance(expected, actual) <= within, "Expected " + expected + ", got " + actual);
+
+    // The lines the screen command printed for the texts of that name.
+    public static string[] Texts(string screen, string name) =>
+        screen.Split('\n').Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2).TrimEnd('\r')).ToArray();
 
     private static string Capture(Action action)
     {

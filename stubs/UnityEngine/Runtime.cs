@@ -45,6 +45,13 @@ namespace UnityEngine
         /// <summary>Host: hold an axis at a value until set again.</summary>
         public static void SetAxis(string axisName, float value) => _axes[axisName] = value;
 
+        public static void ResetInputAxes()
+        {
+            _held.Clear();
+            _axes.Clear();
+            EndFrame();
+        }
+
         internal static void EndFrame()
         {
             _down.Clear();
