@@ -36,7 +36,7 @@ public class zenvevo_ChargePool : MonoBehaviour {
     {
         for (int i = 0; i < _chargePool.Count; i++)
         {
-            if (!_chargePool[i].activeInHierarchy)
+            if (_chargePool[i] && !_chargePool[i].activeInHierarchy)
             {
                 return _chargePool[i];
             }
