@@ -170,8 +170,6 @@ namespace UnityEngine
                 Engine.ActiveChanged(gameObject);
             }
         }
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
 
         public Vector3 position
         {

@@ -5,7 +5,7 @@ using UnityEngine;
 public class zenvevo_rubble : MonoBehaviour
 {
     [SerializeField] private int _size = 64;
-    [SerializeField] private float _heapHeight = 0.1f;
+    [SerializeField] private float _heapHeight = 0.02f;
 
     private Mesh _mesh;
 
