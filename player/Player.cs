@@ -24,6 +24,7 @@ public static class Player
         Engine.QuitRequested = false;
         Time.timeScale = 1f;
         Input.ResetInputAxes();
+        zenvevo_SceneParameters.Path = zenvevo_SceneParameters.File = null;
         SceneManager.LoadScene(scene);
         Frames(1);
     }

@@ -1,13 +1,21 @@
+using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class PlayerTests
 {
     [Fact]
-    public void TheSplashEndsInTheMenuOnItsOwnAndTheEditorButtonBuildsTheEditor()
+    public void TheSplashFadesInAndOutAndEndsInTheMenuWhoseEditorButtonBuildsTheEditor()
     {
         Game.Start("Splash");
-        Game.Do("frames 200");
+        Image image = GameObject.Find("_image").GetComponent<Image>();
+        Game.Do("frames 30");
+        float fadingIn = image.color.a;
+        Game.Do("frames 90");
+        Assert.True(fadingIn > 0f && image.color.a > fadingIn);
+        Game.Do("frames 80");
+        Assert.True(image.color.a < 0.5f);
         Assert.Equal("Splash", SceneManager.GetActiveScene().name);
         Game.Do("frames 30");
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
