@@ -9,9 +9,7 @@ namespace SimpleFileBrowser
     {
         public class Filter
         {
-            public readonly string name;
-            public readonly string[] extensions;
-            public Filter(string name, params string[] extensions) { this.name = name; this.extensions = extensions; }
+            public Filter(string name, params string[] extensions) { }
         }
 
         public delegate void OnSuccess(string path);
