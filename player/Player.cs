@@ -58,7 +58,8 @@ public static class Player
                     Release(KeyCode.Mouse0);
                     break;
                 case "slider":
-                    Find(string.Join(" ", words.Skip(1).Take(words.Length - 2))).GetComponent<Slider>().value = Number(words[^1]);
+                    Slider slider = Find(string.Join(" ", words.Skip(1).Take(words.Length - 2))).GetComponent<Slider>();
+                    UiEvent(() => slider.value = Number(words[^1]));
                     Frames(1);
                     break;
                 case "axis": Input.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), Number(words[^1])); break;
@@ -68,11 +69,11 @@ public static class Player
                     break;
                 case "arduino": Arduino(int.Parse(words[1])); break;
                 case "file":
-                    FileBrowser.Answer(rest);
+                    UiEvent(() => FileBrowser.Answer(rest));
                     Frames(1);
                     break;
                 case "cancel":
-                    FileBrowser.Cancel();
+                    UiEvent(FileBrowser.Cancel);
                     Frames(1);
                     break;
                 case "screen":
@@ -132,7 +133,7 @@ public static class Player
         Button button = target.GetComponent<Button>();
         if (button != null)
         {
-            button.onClick.Invoke();
+            UiEvent(button.onClick.Invoke);
             Frames(1);
             return;
         }
@@ -147,6 +148,13 @@ public static class Player
         controller.button4 = button == 4;
         Frames(1);
         controller.button3 = controller.button4 = false;
+    }
+
+    // As Unity's event system does, an exception in the game's handler of a click, slider or dialog is logged and play goes on.
+    private static void UiEvent(Action handler)
+    {
+        try { handler(); }
+        catch (Exception e) { Debug.LogException(e); }
     }
 
     private static GameObject Find(string name) => GameObject.Find(name) ?? throw new MissingMemberException("Unknown object: " + name);

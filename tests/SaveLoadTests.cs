@@ -55,6 +55,15 @@ public class SaveLoadTests : IDisposable
     }
 
     [Fact]
+    public void ALoadOfAPathThatIsNotThereIsLoggedAndPlayGoesOn()
+    {
+        string log = Game.Do("click _loadButton", "file " + _path, "key Tab", "click 300 300");
+
+        Assert.Contains("Error: System.IO.FileNotFoundException", log);
+        Assert.Contains("New Charge added succesfully", log);
+    }
+
+    [Fact]
     public void LoadingBringsBackThePlanAsItWasSaved()
     {
         Game.Do("click _saveButton", "file " + _path);
