@@ -137,7 +137,8 @@ public static class Player
             Frames(1);
             return;
         }
-        Vector3 point = Camera.main.WorldToScreenPoint(target.transform.position);
+        Camera camera = Camera.main ?? throw new MissingMemberException("No camera shows " + name);
+        Vector3 point = camera.WorldToScreenPoint(target.transform.position);
         Click(point.x, point.y);
     }
 
