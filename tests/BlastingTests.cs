@@ -33,9 +33,7 @@ public class BlastingTests : IClassFixture<SavedPlans>
 
     public BlastingTests(SavedPlans plans) => _plans = plans;
 
-    private static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
-    private static string Face() => string.Join("|", All<zenvevo_chunk>().Select(c => string.Join(" ", c.GetComponent<MeshFilter>().sharedMesh.vertices)));
-    private static zenvevo_chargeBlasting[] Charges() => All<zenvevo_chargeBlasting>().OrderBy(c => c._totalDelay).ToArray();
+    private static zenvevo_chargeBlasting[] Charges() => Game.All<zenvevo_chargeBlasting>().OrderBy(c => c._totalDelay).ToArray();
 
     private string OpenFromTheMenu(string plan)
     {
@@ -81,37 +79,37 @@ public class BlastingTests : IClassFixture<SavedPlans>
     public void SpaceFiresEachChargeOnceAndTheResetsLetThemFireAgain()
     {
         OpenFromTheMenu(_plans.First);
-        string untouched = Face();
+        string untouched = Game.Face();
 
         Game.Do("press Space");
-        Assert.Equal(untouched, Face());
+        Assert.Equal(untouched, Game.Face());
         Game.Do("release Space", "frames 30");
-        string blasted = Face();
+        string blasted = Game.Face();
         Assert.NotEqual(untouched, blasted);
-        Assert.NotEmpty(All<zenvevo_debris>());
-        Assert.True(All<zenvevo_rubble>().Single().GetComponent<MeshFilter>().sharedMesh.vertices.Max(v => v.y) > 0f);
+        Assert.NotEmpty(Game.All<zenvevo_debris>());
+        Assert.True(Game.Muck() > 0f);
         Assert.All(Charges(), c => Assert.True(c._needReset));
         Game.Do("key Space", "frames 30");
-        Assert.Equal(blasted, Face());
+        Assert.Equal(blasted, Game.Face());
 
         Game.Do("key R", "frames 10");
-        Assert.Equal(untouched, Face());
-        Assert.Empty(All<zenvevo_debris>());
-        Assert.DoesNotContain(All<ParticleSystem>(), p => p.isPlaying);
+        Assert.Equal(untouched, Game.Face());
+        Assert.Empty(Game.All<zenvevo_debris>());
+        Assert.DoesNotContain(Game.All<ParticleSystem>(), p => p.isPlaying);
         Game.Do("key Space", "frames 30");
-        Assert.NotEqual(untouched, Face());
+        Assert.NotEqual(untouched, Game.Face());
 
         Game.Do("arduino 4", "frames 10");
-        Assert.Equal(untouched, Face());
+        Assert.Equal(untouched, Game.Face());
         Assert.All(Charges(), c => Assert.False(c._needReset));
-        Assert.Equal(0f, All<zenvevo_rubble>().Single().GetComponent<MeshFilter>().sharedMesh.vertices.Max(v => v.y));
+        Assert.Equal(0f, Game.Muck());
     }
 
     [Fact]
     public void AnotherPlanReplacesTheChargesAndResetsTheField()
     {
         OpenFromTheMenu(_plans.First);
-        string untouched = Face();
+        string untouched = Game.Face();
         Game.Do("key Space", "frames 30");
 
         Assert.Contains("Canceled", Game.Do("key Return", "cancel"));
@@ -121,6 +119,6 @@ public class BlastingTests : IClassFixture<SavedPlans>
 
         zenvevo_chargeBlasting charge = Assert.Single(Charges());
         Game.Near(new Vector3(1002f, 11f, 1002f), charge.transform.position);
-        Assert.Equal(untouched, Face());
+        Assert.Equal(untouched, Game.Face());
     }
 }

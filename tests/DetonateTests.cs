@@ -7,10 +7,7 @@ public class DetonateTests
 {
     public DetonateTests() => Game.Start("ChargingV2");
 
-    private static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
-    private static string Face() => string.Join("|", All<zenvevo_chunk>().Select(c => string.Join(" ", c.GetComponent<MeshFilter>().sharedMesh.vertices)));
-    private static float Muck() => All<zenvevo_rubble>().Single().GetComponent<MeshFilter>().sharedMesh.vertices.Max(v => v.y);
-    private static zenvevo_rikkoKivi Boulder() => All<zenvevo_rikkoKivi>().Single();
+    private static zenvevo_rikkoKivi Boulder() => Game.All<zenvevo_rikkoKivi>().Single();
     private static ParticleSystem Particles(zenvevo_ChargeNew charge, string name) => charge.GetComponentsInChildren<ParticleSystem>().Single(p => p.name == name);
 
     [Fact]
@@ -37,45 +34,45 @@ public class DetonateTests
         // Charges at (0, 0), (2, 0) and (4, -3), a metre from the boulder at (4, -4), each 76 mm x 20 m, full of explosive.
         Game.Do("slider lengthSlider 20", "slider explosiveSlider 100", "click 500 500", "click 700 500", "click 900 200", "frames 30",
             "key Tab", "drag 500 500 700 500", "drag 700 500 900 200", "click zenvevo_toggleViewModeNew");
-        string face = Face();
-        int[] vertices = All<zenvevo_chunk>().Select(c => c.GetComponent<MeshFilter>().sharedMesh.vertices.Length).ToArray();
+        string face = Game.Face();
+        int[] vertices = Game.All<zenvevo_chunk>().Select(c => c.GetComponent<MeshFilter>().sharedMesh.vertices.Length).ToArray();
 
         Game.Do("key Space", "frames 30");
 
-        Assert.NotEqual(face, Face());
-        int[] blasted = All<zenvevo_chunk>().Select(c => c.GetComponent<MeshFilter>().sharedMesh.vertices.Length).ToArray();
+        Assert.NotEqual(face, Game.Face());
+        int[] blasted = Game.All<zenvevo_chunk>().Select(c => c.GetComponent<MeshFilter>().sharedMesh.vertices.Length).ToArray();
         Assert.Equal(2, vertices.Zip(blasted, (a, b) => a != b).Count(changed => changed));
-        Assert.True(Muck() > 0f);
-        Assert.NotEmpty(All<zenvevo_debris>());
+        Assert.True(Game.Muck() > 0f);
+        Assert.NotEmpty(Game.All<zenvevo_debris>());
         Assert.All(Game.Charges(), c => Assert.True(c._exploded && Particles(c, "_particle3d").isPlaying));
         Assert.True(Boulder()._exploded);
 
-        face = Face();
+        face = Game.Face();
         Game.Do("key Space", "frames 30");
-        Assert.Equal(face, Face());
+        Assert.Equal(face, Game.Face());
     }
 
     [Fact]
     public void AResetRestoresTheFaceAndLetsThePlanGoOffAgain()
     {
-        string untouched = Face();
+        string untouched = Game.Face();
         Game.Do("slider lengthSlider 20", "slider explosiveSlider 100", "click 900 200", "frames 30", "click zenvevo_toggleViewModeNew",
             "key Space", "frames 30");
-        Assert.NotEqual(untouched, Face());
+        Assert.NotEqual(untouched, Game.Face());
 
         Game.Do("click zenvevo_resetScene", "frames 10");
 
-        Assert.Equal(untouched, Face());
-        Assert.Empty(All<zenvevo_debris>());
-        Assert.Equal(0f, Muck());
-        Assert.DoesNotContain(All<ParticleSystem>(), p => p.isPlaying);
+        Assert.Equal(untouched, Game.Face());
+        Assert.Empty(Game.All<zenvevo_debris>());
+        Assert.Equal(0f, Game.Muck());
+        Assert.DoesNotContain(Game.All<ParticleSystem>(), p => p.isPlaying);
         Assert.True(Boulder()._exploded);
 
         Game.Do("key Space", "frames 30", "key R", "frames 10");
-        Assert.Equal(untouched, Face());
+        Assert.Equal(untouched, Game.Face());
         Assert.False(Boulder()._exploded);
 
         Game.Do("key Space", "frames 30");
-        Assert.NotEqual(untouched, Face());
+        Assert.NotEqual(untouched, Game.Face());
     }
 }

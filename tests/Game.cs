@@ -17,6 +17,12 @@ internal static class Game
     // The charges on the field, in the order they were laid.
     public static zenvevo_ChargeNew[] Charges() => UnityEngine.Object.FindObjectsOfType<zenvevo_ChargeNew>().OrderBy(c => c.index).ToArray();
 
+    public static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
+
+    // The quarry face as its chunks' meshes show it, and the height of the muck pile.
+    public static string Face() => string.Join("|", All<zenvevo_chunk>().Select(c => string.Join(" ", c.GetComponent<MeshFilter>().sharedMesh.vertices)));
+    public static float Muck() => All<zenvevo_rubble>().Single().GetComponent<MeshFilter>().sharedMesh.vertices.Max(v => v.y);
+
     // Whether a charge shows as selected (its sprite's highlight).
     public static bool Highlighted(zenvevo_ChargeNew charge) =>
         charge.GetComponentInChildren<zenvevo_chargeNewSprite>().GetComponent<Renderer>().material.GetInt("_selected") == 1;
