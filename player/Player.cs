@@ -59,7 +59,8 @@ public static class Player
                     break;
                 case "slider":
                     Slider slider = Find(string.Join(" ", words.Skip(1).Take(words.Length - 2))).GetComponent<Slider>();
-                    UiEvent(() => slider.value = Number(words[^1]));
+                    float value = Number(words[^1]);
+                    UiEvent(() => slider.value = value);
                     Frames(1);
                     break;
                 case "axis": Input.SetAxis(string.Join(" ", words.Skip(1).Take(words.Length - 2)), Number(words[^1])); break;
@@ -79,6 +80,8 @@ public static class Player
                 case "screen":
                     foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
                         Console.WriteLine(text.name + ": " + text.text.Replace("\n", " / "));
+                    foreach (Dropdown dropdown in UnityEngine.Object.FindObjectsOfType<Dropdown>())
+                        Console.WriteLine(dropdown.name + ": " + string.Join(" / ", dropdown.options) + " (" + dropdown.value + ")");
                     break;
                 default:
                     Console.WriteLine("Unknown command: " + words[0]);

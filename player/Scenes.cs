@@ -144,12 +144,13 @@ internal static class Scenes
         GameObject hole = Engine.Prefab("Hole");
         hole.AddComponent<SphereCollider>();
         Add<zenvevo_charge>(hole, ("_particle2d", Particles("_particle2d", hole.transform)),
-            ("_particle3d", Particles("_particle3d", hole.transform)), ("_lineRendererMaterial", new Material()));
+            ("_particle3d", Particles("_particle3d", hole.transform)), ("_lineRendererMaterial", new Material()),
+            ("_diameter", 76f), ("_length", 10f), ("_explosiveAmount", 60f));
         Add<zenvevo_charge3Dview>(hole, ("_holeMesh", Mesh("_holeMesh", hole.transform)), ("_chargeMesh", Mesh("_chargeMesh", hole.transform)));
         Add<zenvevo_drawConnections>(hole, ("_lineRendererMaterial", new Material()));
         Add<zenvevo_drawConnection3D>(hole, ("_lineRendererMaterial", new Material()));
         hole.AddComponent<zenvevo_chargeSprite>();
-        Obj("Sprite", hole.transform).AddComponent<SpriteRenderer>().sprite = new Sprite { rect = new Rect(100f, 0f, 100f, 100f) };
+        Obj("Sprite", hole.transform).AddComponent<SpriteRenderer>().sprite = new Sprite { rect = new Rect(0f, 0f, 100f, 100f) };
         for (int i = 0; i < 250; i++)
             UnityEngine.Object.Instantiate(hole, new Vector3(i % 25 * 2f, i / 25 * 2f, 1f), Quaternion.identity).GetComponent<zenvevo_charge>()._index = i;
 

@@ -115,7 +115,7 @@ public class zenvevo_charge : MonoBehaviour
                     Debug.Log("Checking if parent has a charge component");
                 }
 
-                if (newCharge != null && hit.transform.gameObject != this.gameObject)
+                if (newCharge != null && hit.transform.gameObject != this.gameObject && newCharge != this)
                 {
                     if (!_connectedCharges.Contains(newCharge) && !newCharge._connectedCharges.Contains(this))
                     {

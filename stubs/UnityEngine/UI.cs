@@ -74,6 +74,8 @@ namespace UnityEngine.UI
     {
         [SerializeField] private List<string> m_Options = new List<string>();
         public int value;
+        /// <summary>Host: the option texts, as the opened list shows them.</summary>
+        public List<string> options => m_Options;
         public void ClearOptions() => m_Options.Clear();
         public void AddOptions(List<string> options) => m_Options.AddRange(options);
     }

@@ -18,7 +18,7 @@ public class zenvevo_chargeSprite : MonoBehaviour
 	    _collider = GetComponent<SphereCollider>();
 	    
 		_size = _charge._diameter;
-		_spriteSize = _sprite.sprite.rect.x;
+		_spriteSize = _sprite.sprite.rect.width;
 		
     }
 

@@ -167,7 +167,7 @@ public class zenvevo_fileSystem : MonoBehaviour
         zenvevo_blaster _blaster = FindObjectOfType<zenvevo_blaster>();
 
         // Restoring environment settings
-        _2dCamCtrl.GetCameraComponent().transform.position = _saveFile._camera2dPos;
+        _2dCamCtrl.GetCameraComponent().transform.position = new Vector3(_saveFile._camera2dPos.x, _saveFile._camera2dPos.y, _2dCamCtrl.GetCameraPos().z);
         _2dCamCtrl.SetCameraSize(_saveFile._camera2dSize);
 
         _3dCamCtrl.GetCameraComponent().transform.position = _saveFile._camera3dPos;
