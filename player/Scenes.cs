@@ -125,7 +125,7 @@ internal static class Scenes
         Add<zenvevo_returnToMenu>(Obj("zenvevo_returnToMenu"), ("_button", Button("_button", ui)));
     }
 
-    // The older editor: 250 holes on a 25 x 10 grid, hole x + 25 y at (2 x, 2 y).
+    // The older editor: 250 holes on a 25 x 10 grid, hole x + 25 y at (2 x, 2 y), each as the sliders start (76 mm, 10 m, 60 %).
     private static void Charging()
     {
         (Camera camera2D, Camera camera3D) = EditorCameras();
