@@ -21,7 +21,6 @@ public class ChargingTests : IDisposable
     private static int[] Shown() => Holes().Where(h => h.gameObject.activeSelf).Select(h => h._index).ToArray();
     private static int[] Selected() => Holes().Where(h => h._selected).Select(h => h._index).ToArray();
     private static int[] Links(int index) => Hole(index)._connectedCharges.Select(h => h == null ? -1 : h._index).ToArray();
-    private static T Part<T>(Component owner, string name) where T : Component => owner.GetComponentsInChildren<T>().Single(c => c.name == name);
 
     [Fact]
     public void TheSlidersShowAndSpaceTheGridAndSetTheSelectedHolesOrAll()
@@ -110,7 +109,7 @@ public class ChargingTests : IDisposable
         Game.Do("slider slider_holeAngle 10", "slider slider_holeSize 100", "drag 500 200 500 500", "drag 500 500 700 500", "click zenvevo_toggleViewMode", "frames 1");
 
         Assert.Equal("Camera3D", Camera.main.name);
-        Transform hole = Part<Transform>(Hole(0), "_holeMesh"), charge = Part<Transform>(Hole(0), "_chargeMesh");
+        Transform hole = Game.Part<Transform>(Hole(0), "_holeMesh"), charge = Game.Part<Transform>(Hole(0), "_chargeMesh");
         Game.Near(new Vector3(1000f, 11f, 1000f), hole.position);
         Game.Near(new Vector3(0.2f, 0.025f, 0.2f), hole.localScale);
         Game.Near(new Vector3(0.1f, 5f, 0.1f), charge.localScale);
@@ -118,8 +117,8 @@ public class ChargingTests : IDisposable
         LineRenderer wire = Hole(0).GetComponent<zenvevo_drawConnection3D>().GetConnectionLines()[0];
         Assert.True(wire.enabled);
         Game.Near(new Vector3(1002f, 11f, 1000f), wire.GetPosition(1));
-        LineRenderer first = Part<LineRenderer>(Blaster(), "LineRenderer3D");
-        Game.Near(Part<Transform>(Blaster(), "_mesh").position, first.GetPosition(0));
+        LineRenderer first = Game.Part<LineRenderer>(Blaster(), "LineRenderer3D");
+        Game.Near(Game.Part<Transform>(Blaster(), "_mesh").position, first.GetPosition(0));
         Game.Near(new Vector3(1000f, 11f, 1000f), first.GetPosition(1));
 
         Game.Do("click zenvevo_toggleViewMode");
@@ -133,7 +132,7 @@ public class ChargingTests : IDisposable
 
         var preview = Game.All<zenvevo_preview>().Single();
         Game.Near(Vector3.zero, ((RectTransform)preview.transform).anchoredPosition, 0.1f);
-        Vector3[] points = Part<MeshFilter>(preview, "Charge").mesh.vertices;
+        Vector3[] points = Game.Part<MeshFilter>(preview, "Charge").mesh.vertices;
         Game.Near(new Vector3(100.76f, 75f, -2f), points[0]);
         Game.Near(new Vector3(100.76f, -75f, -2f), points[2]);
     }
@@ -172,7 +171,7 @@ public class ChargingTests : IDisposable
     public void SpaceFiresTheWiredHolesInTheOrderOfTheirDelaysAndIn3DBlastsTheFace()
     {
         Game.Do("drag 500 200 500 500", "drag 500 500 700 500", "drag 700 500 900 500", "click 900 500", "slider slider_explosiveAmount 0");
-        ParticleSystem[] flashes = Holes().Take(4).Select(h => Part<ParticleSystem>(h, "_particle2d")).ToArray();
+        ParticleSystem[] flashes = Holes().Take(4).Select(h => Game.Part<ParticleSystem>(h, "_particle2d")).ToArray();
 
         Game.Do("key Space", "frames 1");
         Assert.Equal(new[] { true, false, false, false }, flashes.Select(p => p.isPlaying));
@@ -183,6 +182,6 @@ public class ChargingTests : IDisposable
         Game.Do("click zenvevo_toggleViewMode", "key Space", "frames 30");
         Assert.NotEqual(face, Game.Face());
         Assert.NotEmpty(Game.All<zenvevo_debris>());
-        Assert.Equal(new[] { true, true, false }, Holes().Take(3).Select(h => Part<ParticleSystem>(h, "_particle3d").isPlaying));
+        Assert.Equal(new[] { true, true, false }, Holes().Take(3).Select(h => Game.Part<ParticleSystem>(h, "_particle3d").isPlaying));
     }
 }

@@ -8,7 +8,6 @@ public class DetonateTests
     public DetonateTests() => Game.Start("ChargingV2");
 
     private static zenvevo_rikkoKivi Boulder() => Game.All<zenvevo_rikkoKivi>().Single();
-    private static ParticleSystem Particles(zenvevo_ChargeNew charge, string name) => charge.GetComponentsInChildren<ParticleSystem>().Single(p => p.name == name);
 
     [Fact]
     public void In2DEachWiredChargeGoesOffAfterItsTotalDelayInTheOrderOfTheDelays()
@@ -23,7 +22,7 @@ public class DetonateTests
 
         Assert.Equal(new[] { "0: boom", "2: boom" }, soon.Split('\n').Where(l => l.EndsWith("boom")));
         Assert.Equal(new[] { "1: boom" }, later.Split('\n').Where(l => l.EndsWith("boom")));
-        ParticleSystem[] particles = Game.Charges().Select(c => Particles(c, "_particle2d")).ToArray();
+        ParticleSystem[] particles = Game.Charges().Select(c => Game.Part<ParticleSystem>(c, "_particle2d")).ToArray();
         Assert.Equal(new[] { true, true, true, false, false }, particles.Select(p => p.isPlaying));
         Assert.Contains("0: boom", Game.Do("key Space", "frames 3"));
     }
@@ -44,7 +43,7 @@ public class DetonateTests
         Assert.Equal(2, vertices.Zip(blasted, (a, b) => a != b).Count(changed => changed));
         Assert.True(Game.Muck() > 0f);
         Assert.NotEmpty(Game.All<zenvevo_debris>());
-        Assert.All(Game.Charges(), c => Assert.True(c._exploded && Particles(c, "_particle3d").isPlaying));
+        Assert.All(Game.Charges(), c => Assert.True(c._exploded && Game.Part<ParticleSystem>(c, "_particle3d").isPlaying));
         Assert.True(Boulder()._exploded);
 
         face = Game.Face();

@@ -23,6 +23,9 @@ internal static class Game
     public static string Face() => string.Join("|", All<zenvevo_chunk>().Select(c => string.Join(" ", c.GetComponent<MeshFilter>().sharedMesh.vertices)));
     public static float Muck() => All<zenvevo_rubble>().Single().GetComponent<MeshFilter>().sharedMesh.vertices.Max(v => v.y);
 
+    // The child part of that name, as the scene names it.
+    public static T Part<T>(Component owner, string name) where T : Component => owner.GetComponentsInChildren<T>().Single(c => c.name == name);
+
     // Whether a charge shows as selected (its sprite's highlight).
     public static bool Highlighted(zenvevo_ChargeNew charge) =>
         charge.GetComponentInChildren<zenvevo_chargeNewSprite>().GetComponent<Renderer>().material.GetInt("_selected") == 1;
