@@ -63,7 +63,7 @@ internal static class Scenes
         game.AddComponent<zenvevo_SelectedMode>();
         Add<zenvevo_cameraControls>(game, ("_camera", camera2D));
         Add<zenvevo_CameraControls3D>(game, ("_cameraComponent", camera3D));
-        Add<zenvevo_selectNew>(game, ("layerMask", (LayerMask)(-1)));
+        Add<zenvevo_selectNew>(game, ("layerMask", (LayerMask)~(1 << 8)));
         Add<zenvevo_ChargeCreator>(game, ("_chargePrefab", charge), ("_blasterPrefab", blaster));
         game.AddComponent<zenvevo_resetAndDetonate>();
         Add<zenvevo_ChargePool>(Obj("zenvevo_ChargePool"), ("_chargePrefab", charge), ("_poolSize", 300));
@@ -93,6 +93,16 @@ internal static class Scenes
 
         Obj("3D Offset").transform.position = Offset;
         Quarry();
+        // The ground at the quarry's base, under its whole area, where the boulder's ray down meets it. It is on a layer of
+        // its own (8), which the editor's clicks leave out, so a click on open ground in 3D still deselects as before.
+        GameObject ground = Obj("Ground");
+        ground.layer = 8;
+        ground.transform.position = new Vector3(976f, 0f, 978f);
+        ground.AddComponent<MeshCollider>().sharedMesh = new Mesh
+        {
+            vertices = new[] { Vector3.zero, new Vector3(0f, 0f, 48f), new Vector3(48f, 0f, 48f), new Vector3(48f, 0f, 0f) },
+            triangles = new[] { 0, 1, 2, 0, 2, 3 }
+        };
         GameObject boulder = Obj("zenvevo_rikkoKivi");
         boulder.transform.position = new Vector3(4f, -4f, 1f);
         Add<zenvevo_rikkoKivi>(boulder, ("_mesh", Mesh("Boulder", boulder.transform)));

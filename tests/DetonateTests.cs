@@ -33,6 +33,8 @@ public class DetonateTests
         // Charges at (0, 0), (2, 0) and (4, -3), a metre from the boulder at (4, -4), each 76 mm x 20 m, full of explosive.
         Game.Do("slider lengthSlider 20", "slider explosiveSlider 100", "click 500 500", "click 700 500", "click 900 200", "frames 30",
             "key Tab", "drag 500 500 700 500", "drag 700 500 900 200", "click zenvevo_toggleViewModeNew");
+        Vector3 ground = new Vector3(996f, 0f, 1004f);
+        Game.Near(ground, Game.Part<Transform>(Boulder(), "Boulder").position);
         string face = Game.Face();
         int[] vertices = Game.All<zenvevo_chunk>().Select(c => c.GetComponent<MeshFilter>().sharedMesh.vertices.Length).ToArray();
 
@@ -45,6 +47,7 @@ public class DetonateTests
         Assert.NotEmpty(Game.All<zenvevo_debris>());
         Assert.All(Game.Charges(), c => Assert.True(c._exploded && Game.Part<ParticleSystem>(c, "_particle3d").isPlaying));
         Assert.True(Boulder()._exploded);
+        Assert.Contains(Game.All<zenvevo_debris>(), d => Vector3.Distance(ground, d.transform.position) < 4f);
 
         face = Game.Face();
         Game.Do("key Space", "frames 30");
