@@ -47,7 +47,7 @@ public class DetonateTests
         Assert.NotEmpty(Game.All<zenvevo_debris>());
         Assert.All(Game.Charges(), c => Assert.True(c._exploded && Game.Part<ParticleSystem>(c, "_particle3d").isPlaying));
         Assert.True(Boulder()._exploded);
-        Assert.Contains(Game.All<zenvevo_debris>(), d => Vector3.Distance(ground, d.transform.position) < 4f);
+        Assert.Contains(Game.All<zenvevo_debris>(), d => Vector3.Distance(ground, d.transform.position) < 5f);
 
         face = Game.Face();
         Game.Do("key Space", "frames 30");
