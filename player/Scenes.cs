@@ -14,6 +14,8 @@ internal static class Scenes
     private static readonly Vector3 Offset = new Vector3(1000f, 11f, 1000f);
     private static readonly Vector3 CameraPosition = new Vector3(1000f, 50f, 950f);
     private static readonly Quaternion CameraRotation = Quaternion.Euler(38f, 0f, 0f);
+    // The layer of the ground under the quarry, which the editor's clicks leave out.
+    private const int GroundLayer = 8;
 
     public static void Register()
     {
@@ -63,7 +65,7 @@ internal static class Scenes
         game.AddComponent<zenvevo_SelectedMode>();
         Add<zenvevo_cameraControls>(game, ("_camera", camera2D));
         Add<zenvevo_CameraControls3D>(game, ("_cameraComponent", camera3D));
-        Add<zenvevo_selectNew>(game, ("layerMask", (LayerMask)~(1 << 8)));
+        Add<zenvevo_selectNew>(game, ("layerMask", (LayerMask)~(1 << GroundLayer)));
         Add<zenvevo_ChargeCreator>(game, ("_chargePrefab", charge), ("_blasterPrefab", blaster));
         game.AddComponent<zenvevo_resetAndDetonate>();
         Add<zenvevo_ChargePool>(Obj("zenvevo_ChargePool"), ("_chargePrefab", charge), ("_poolSize", 300));
@@ -92,15 +94,16 @@ internal static class Scenes
         MenuAndTimeScale(ui);
 
         Obj("3D Offset").transform.position = Offset;
-        Quarry();
-        // The ground at the quarry's base, under its whole area, where the boulder's ray down meets it. It is on a layer of
-        // its own (8), which the editor's clicks leave out, so a click on open ground in 3D still deselects as before.
+        zenvevo_destructibleFieldNew quarry = Quarry();
+        // The ground at the quarry's base, under its whole area, where the boulder's ray down meets it. It is on its own
+        // layer, which the editor's clicks leave out, so a click on open ground in 3D still deselects as before.
         GameObject ground = Obj("Ground");
-        ground.layer = 8;
-        ground.transform.position = new Vector3(976f, 0f, 978f);
+        ground.layer = GroundLayer;
+        ground.transform.position = quarry.transform.position;
+        Vector3 size = quarry._size;
         ground.AddComponent<MeshCollider>().sharedMesh = new Mesh
         {
-            vertices = new[] { Vector3.zero, new Vector3(0f, 0f, 48f), new Vector3(48f, 0f, 48f), new Vector3(48f, 0f, 0f) },
+            vertices = new[] { Vector3.zero, new Vector3(0f, 0f, size.z), new Vector3(size.x, 0f, size.z), new Vector3(size.x, 0f, 0f) },
             triangles = new[] { 0, 1, 2, 0, 2, 3 }
         };
         GameObject boulder = Obj("zenvevo_rikkoKivi");
@@ -217,14 +220,14 @@ internal static class Scenes
     }
 
     // The quarry face (four chunks of 12 x 12 x 48 voxels), its muck pile, debris and sounds.
-    private static void Quarry()
+    private static zenvevo_destructibleFieldNew Quarry()
     {
         GameObject chunk = Engine.Prefab("Chunk");
         chunk.AddComponent<zenvevo_chunk>();
         chunk.AddComponent<MeshRenderer>();
         GameObject field = Obj("Quarry");
         field.transform.position = new Vector3(976f, 0f, 978f);
-        Add<zenvevo_destructibleFieldNew>(field, ("_size", new Vector3(48f, 12f, 48f)), ("_chunkCount", 4), ("_chunkPrefab", chunk));
+        var quarry = Add<zenvevo_destructibleFieldNew>(field, ("_size", new Vector3(48f, 12f, 48f)), ("_chunkCount", 4), ("_chunkPrefab", chunk));
         GameObject rubble = Mesh("Rubble", null);
         rubble.transform.position = field.transform.position;
         rubble.AddComponent<zenvevo_rubble>();
@@ -238,6 +241,7 @@ internal static class Scenes
         audio.AddComponent<zenvevo_audioPool>();
         for (int i = 0; i < 4; i++)
             Obj("AudioSource", audio.transform).AddComponent<AudioSource>();
+        return quarry;
     }
 
     private static void Preview(Transform ui)
