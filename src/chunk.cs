@@ -48,6 +48,7 @@ public class zenvevo_chunk : MonoBehaviour
 
     public void Reset()
     {
+        if (_voxels == null) return;
         ClearMeshData();
         Init();
 

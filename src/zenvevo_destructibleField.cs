@@ -182,7 +182,7 @@ public class zenvevo_destructibleField : MonoBehaviour
                         z > pointZ - radius && z < pointZ + radius &&
                         y > pointY - depth / _voxelSize)
                     {
-                        _voxels[x, y, Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle) * y / 2f), 0, _size.z)] = 1;
+                        _voxels[x, y, Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle * Mathf.Deg2Rad) * y / 2f), 0, _size.z)] = 1;
                     }
                 }
             }

@@ -79,7 +79,7 @@ public class zenvevo_destructibleFieldNew : MonoBehaviour
                     {
                         float nearness = _currentChunk._voxels[x, y, z] + (x - Mathf.Abs(x - pointX / _chunkSize.x) / radius / 15f);
 
-                        _currentChunk.EditVoxel(Mathf.Clamp(x, 0, _chunkSize.x), Mathf.Clamp(y, 0, _chunkSize.y), Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle) * y / 2f), 0, _chunkSize.z), nearness);
+                        _currentChunk.EditVoxel(Mathf.Clamp(x, 0, _chunkSize.x), Mathf.Clamp(y, 0, _chunkSize.y), Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle * Mathf.Deg2Rad) * y / 2f), 0, _chunkSize.z), nearness);
 
                         if (right > _chunkSize.x)
                         {
@@ -87,7 +87,7 @@ public class zenvevo_destructibleFieldNew : MonoBehaviour
                             {
                                 float nearness1 = _chunks[chunk+1]._voxels[x, y, z] + (x - Mathf.Abs(x - pointX / _chunkSize.x) / radius / 15f);
 
-                                _chunks[chunk + 1].EditVoxel(Mathf.Clamp(x - _chunkSize.x + radius - 1, 0, _chunkSize.x), Mathf.Clamp(y, 0, _chunkSize.y), Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle) * y / 2f), 0, _chunkSize.z), nearness1);
+                                _chunks[chunk + 1].EditVoxel(Mathf.Clamp(x - _chunkSize.x + radius - 1, 0, _chunkSize.x), Mathf.Clamp(y, 0, _chunkSize.y), Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle * Mathf.Deg2Rad) * y / 2f), 0, _chunkSize.z), nearness1);
                             }
                         }
 
@@ -95,7 +95,7 @@ public class zenvevo_destructibleFieldNew : MonoBehaviour
                         {
                             if (chunk > 0)
                             {
-                                _chunks[chunk - 1].EditVoxel(Mathf.Clamp(_chunkSize.x - x + 1, 0, _chunkSize.x), Mathf.Clamp(y, 0, _chunkSize.y), Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle) * y / 2f), 0, _chunkSize.z), nearness);
+                                _chunks[chunk - 1].EditVoxel(Mathf.Clamp(_chunkSize.x - x + 1, 0, _chunkSize.x), Mathf.Clamp(y, 0, _chunkSize.y), Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle * Mathf.Deg2Rad) * y / 2f), 0, _chunkSize.z), nearness);
                             }
                         }
                         
@@ -115,6 +115,7 @@ public class zenvevo_destructibleFieldNew : MonoBehaviour
 
     public void Reset()
     {
+        if (_chunks == null) return;
         foreach(zenvevo_chunk c in _chunks)
         {
             c.Reset();

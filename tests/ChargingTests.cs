@@ -35,6 +35,11 @@ public class ChargingTests : IDisposable
         Assert.Equal(new[] { "3", "2", "1.5 m", "100 mm", "15 m", "7.5 m" }, new[] { "text_amountX", "text_amountY", "text_distanceX",
             "text_holeSize", "text_holeLength", "text_explosiveAmount" }.Select(t => Game.Texts(screen, t).Single()));
         Assert.Equal(new[] { "None / Dynamite / ANFO (0)" }, Game.Texts(screen, "dropdown_chargeType"));
+
+        // Selecting holes 0 and 1 shows the first one's values and leaves each hole its own.
+        screen = Game.Do("drag 450 450 750 550", "frames 1", "screen");
+        Assert.Equal(new[] { (10f, 60f), (15f, 50f) }, Holes().Take(2).Select(h => (h._length, h._explosiveAmount)));
+        Assert.Equal(new[] { "10 m" }, Game.Texts(screen, "text_holeLength"));
     }
 
     [Fact]
@@ -107,6 +112,11 @@ public class ChargingTests : IDisposable
     public void The3DViewShowsEachHoleBySizeLengthAndAngleAndJoinsTheWiredOnes()
     {
         Game.Do("slider slider_holeAngle 10", "slider slider_holeSize 100", "drag 500 200 500 500", "drag 500 500 700 500", "click zenvevo_toggleViewMode", "frames 1");
+        // Each wire's 2D and 3D lines keep one collider mesh from frame to frame.
+        Mesh[] wires = Game.All<MeshCollider>().Select(c => c.sharedMesh).Where(m => m != null).ToArray();
+        Game.Do("frames 2");
+        Assert.Equal(5, wires.Length);
+        Assert.Equal(wires, Game.All<MeshCollider>().Select(c => c.sharedMesh).Where(m => m != null));
 
         Assert.Equal("Camera3D", Camera.main.name);
         Transform hole = Game.Part<Transform>(Hole(0), "_holeMesh"), charge = Game.Part<Transform>(Hole(0), "_chargeMesh");
@@ -170,7 +180,10 @@ public class ChargingTests : IDisposable
     [Fact]
     public void SpaceFiresTheWiredHolesInTheOrderOfTheirDelaysAndIn3DBlastsTheFace()
     {
-        Game.Do("drag 500 200 500 500", "drag 500 500 700 500", "drag 700 500 900 500", "click 900 500", "slider slider_explosiveAmount 0");
+        // The holes are wired in a ring, 0 to 1 to 2 and back to 0: each takes the delay of the blaster's path to it.
+        Game.Do("drag 500 200 500 500", "drag 500 500 700 500", "drag 700 500 900 500", "drag 900 500 500 500", "click 900 500", "slider slider_explosiveAmount 0");
+        Assert.Equal(new[] { 0 }, Links(2));
+        Assert.Equal(new[] { 25f, 50f, 75f }, Holes().Take(3).Select(h => h._totalDelay));
         ParticleSystem[] flashes = Holes().Take(4).Select(h => Game.Part<ParticleSystem>(h, "_particle2d")).ToArray();
 
         Game.Do("key Space", "frames 1");

@@ -108,6 +108,9 @@ public class EditorTests
         Assert.Equal(new[] { true, false, true }, Selected());
         Game.Do("press LeftShift", "click 500 500", "release LeftShift");
         Assert.Equal(new[] { false, false, true }, Selected());
+        // Adding charge 1 loads its values into the sliders and leaves charge 2 its own.
+        Game.Do("press LeftControl", "click 600 500", "release LeftControl");
+        Assert.Equal(new[] { false, true, false }, charges.Select(c => c._diameter == 120f));
 
         Game.Do("key Tab", "drag 450 450 650 550");
         Assert.Equal(new[] { true, true, false }, Selected());

@@ -20,6 +20,9 @@ public class SequenceTests
         Assert.Same(Game.Charges()[1], Blaster()._connectedCharge);
         Assert.True(line.enabled);
         Game.Near(new Vector3(2f, 1f, 2.5f), line.GetPosition(1));
+        Mesh wire = line.GetComponent<MeshCollider>().sharedMesh;
+        Game.Do("frames 2");
+        Assert.Same(wire, line.GetComponent<MeshCollider>().sharedMesh);
 
         string log = Game.Do("drag 700 100 900 900", "frames 2");
 

@@ -29,6 +29,7 @@ public class zenvevo_charge : MonoBehaviour
     //Connected charges
     public bool _connectingCharges;
     public List<zenvevo_charge> _connectedCharges = null;
+    private bool _calculatingDelay;
 
     //Lines
     public LineRenderer[] _connectionLines;
@@ -189,7 +190,7 @@ public class zenvevo_charge : MonoBehaviour
                 _connectionLines[i].SetPosition(0, transform.position + Vector3.forward * 1.5f);
                 _connectionLines[i].SetPosition(1, _connectedCharges[i].transform.position + Vector3.forward * 1.5f);
 
-                Mesh mesh = new Mesh();
+                Mesh mesh = collider.sharedMesh != null ? collider.sharedMesh : new Mesh();
                 _connectionLines[i].BakeMesh(mesh, false);
 
                 collider.transform.position = Vector3.zero;
@@ -231,7 +232,7 @@ public class zenvevo_charge : MonoBehaviour
         {
             foreach (zenvevo_charge charge in _connectedCharges)
             {
-                if (charge != null)
+                if (charge != null && !charge._connected)
                 {
                     charge._connected = true;
                     charge.CheckConnection();
@@ -242,17 +243,19 @@ public class zenvevo_charge : MonoBehaviour
 
     public void CalculateDelay()
     {
+        _calculatingDelay = true;
         if (_connectedCharges.Count > 0)
         {
             foreach (zenvevo_charge charge in _connectedCharges)
             {
-                if (charge != null)
+                if (charge != null && !charge._calculatingDelay)
                 {
                     charge._totalDelay = _totalDelay + charge._delay;
                     charge.CalculateDelay();
                 }
             }
         }
+        _calculatingDelay = false;
     }
 
     //Debris animation
@@ -300,9 +303,9 @@ public class zenvevo_charge : MonoBehaviour
                 Rigidbody rb = debris.GetComponent<Rigidbody>();
                 rb.AddForce(directionNew * 7500, ForceMode.Impulse);
                 Vector3 j = new Vector3(
-                Random.Range(-1, 1),
-                Random.Range(-1, 1),
-                Random.Range(-1, 1));
+                Random.Range(-1f, 1f),
+                Random.Range(-1f, 1f),
+                Random.Range(-1f, 1f));
                 rb.AddTorque((directionNew + j) * 7500);
             }
         }

@@ -132,7 +132,7 @@ public class zenvevo_blasterNew : MonoBehaviour
                 _connectionLine.SetPosition(0, transform.position + Vector3.forward * 1.5f);
                 _connectionLine.SetPosition(1, _connectedCharge.transform.position + Vector3.forward * 1.5f);
 
-                Mesh lineRendererMesh = new Mesh();
+                Mesh lineRendererMesh = _lineCollider.sharedMesh != null ? _lineCollider.sharedMesh : new Mesh();
                 _connectionLine.BakeMesh(lineRendererMesh, false);
                 _lineCollider.sharedMesh = lineRendererMesh;
                 _lineCollider.transform.position = Vector3.zero;

@@ -96,7 +96,6 @@ public class zenvevo_fileSystemNew : MonoBehaviour
         {
             Debug.Log("Loaded " + path);
 
-            ResetEnvironment();
             HandleLoading(path);
 
         }, () =>
@@ -158,6 +157,7 @@ public class zenvevo_fileSystemNew : MonoBehaviour
     private static void HandleLoading(string path)
     {
         SaveFileNew loaded = JsonUtility.FromJson<SaveFileNew>(File.ReadAllText(path));
+        ResetEnvironment();
 
         zenvevo_cameraControls cameraControls = FindObjectOfType<zenvevo_cameraControls>();
         zenvevo_CameraControls3D cameraControls3D = FindObjectOfType<zenvevo_CameraControls3D>();
@@ -169,6 +169,7 @@ public class zenvevo_fileSystemNew : MonoBehaviour
         cameraControls3D.GetCameraComponent().transform.position = loaded._camera3dPos;
         cameraControls3D.GetCameraComponent().transform.rotation = loaded._camera3dRot;
         cameraControls3D._rotation = loaded._camera3dRot.eulerAngles;
+        cameraControls3D.SetSpeed(loaded._camera3dSpeed);
 
         Time.timeScale = loaded._timeScale;
 
@@ -191,6 +192,7 @@ public class zenvevo_fileSystemNew : MonoBehaviour
             ch._delay = loaded._charges[i]._delay;
             ch._totalDelay = loaded._charges[i]._totalDelay;
             ch._connected = loaded._charges[i]._connected;
+            ch._selected = loaded._charges[i]._selected;
 
             chargeCreator._chargeList.Add(ch);
         }

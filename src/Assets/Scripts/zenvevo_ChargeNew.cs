@@ -280,7 +280,7 @@ public class zenvevo_ChargeNew : MonoBehaviour {
                 component.velocity = Vector3.zero;
                 component.rotation = Quaternion.identity;
                 component.AddForce(force * 3500f, ForceMode.Impulse);
-                Vector3 torque = new Vector3(Random.Range(-1, 1), (Random.Range(-1, 1)), (Random.Range(-1, 1)));
+                Vector3 torque = new Vector3(Random.Range(-1f, 1f), (Random.Range(-1f, 1f)), (Random.Range(-1f, 1f)));
                 component.AddTorque((force + torque) * 7500f);
             }
         }

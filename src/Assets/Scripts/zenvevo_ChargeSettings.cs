@@ -239,11 +239,12 @@ public class zenvevo_ChargeSettings : MonoBehaviour {
     }
 	
 	public void SetValuesFromSelected(zenvevo_ChargeNew charge) {
-		diameterSlider.value = charge._diameter;
-        lengthSlider.value = charge._length;
-        explosiveSlider.value = charge._explosiveLength;
-        angleSlider.value = charge._angle;
-        delaySlider.value = charge._delay;
+		diameterSlider.SetValueWithoutNotify(charge._diameter);
+        lengthSlider.SetValueWithoutNotify(charge._length);
+        explosiveSlider.SetValueWithoutNotify(charge._explosiveLength);
+        angleSlider.SetValueWithoutNotify(charge._angle);
+        delaySlider.SetValueWithoutNotify(charge._delay);
+        DiameterUpdate(); LengthUpdate(); AngleUpdate(); DelayUpdate();
 	}
 
     private void ResetSettings() {

@@ -85,11 +85,12 @@ public class zenvevo_settings : MonoBehaviour
             }
             if(selectedCharges != null && selectedCharges.Count >= 1)
             {
-                slider_holeAngle.value = selectedCharges[0]._angle;
-                slider_holeLength.value = selectedCharges[0]._length;
-                slider_holeSize.value = selectedCharges[0]._diameter;
-                slider_explosiveAmount.value = selectedCharges[0]._explosiveAmount;
-                slider_delay.value = selectedCharges[0]._delay;
+                slider_holeAngle.SetValueWithoutNotify(selectedCharges[0]._angle);
+                slider_holeLength.SetValueWithoutNotify(selectedCharges[0]._length);
+                slider_holeSize.SetValueWithoutNotify(selectedCharges[0]._diameter);
+                slider_explosiveAmount.SetValueWithoutNotify(selectedCharges[0]._explosiveAmount);
+                slider_delay.SetValueWithoutNotify(selectedCharges[0]._delay);
+                UpdateTexts();
             }
         }
     }

@@ -123,7 +123,7 @@ public class zenvevo_blaster : MonoBehaviour
 				_connectionLine.SetPosition(0, (transform.position + new Vector3( 0, 0,1.5f)));
 				_connectionLine.SetPosition(1, (_connectedCharge.transform.position + new Vector3( 0, 0, 1.5f)));
 			
-				Mesh newMesh = new Mesh();
+				Mesh newMesh = _lineCollider.sharedMesh != null ? _lineCollider.sharedMesh : new Mesh();
 				_connectionLine.BakeMesh(newMesh, false);
 				_lineCollider.sharedMesh = newMesh;
 				_lineCollider.transform.position = Vector3.zero;

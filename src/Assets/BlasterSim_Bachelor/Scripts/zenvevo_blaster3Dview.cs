@@ -67,7 +67,7 @@ public class zenvevo_blaster3Dview : MonoBehaviour
 		    _connectionLine.SetPosition(0, _mesh.transform.position);
 		    _connectionLine.SetPosition(1, _blaster.GetConnectedCharge()._position3d);
 		
-		    Mesh newMesh = new Mesh();
+		    Mesh newMesh = _lineCollider.sharedMesh != null ? _lineCollider.sharedMesh : new Mesh();
 		    _connectionLine.BakeMesh(newMesh, false);
 		    _lineCollider.transform.position = Vector3.zero;
 		    _lineCollider.sharedMesh = newMesh;

@@ -83,7 +83,7 @@ public class zenvevo_drawConnection3D : MonoBehaviour
 			    _connectionLines[i].SetPosition(0, this._chargeComponent._position3d);
 			    _connectionLines[i].SetPosition(1, _connections[i]._position3d);
 			
-			    Mesh newMesh = new Mesh();
+			    Mesh newMesh = lineCollider.sharedMesh != null ? lineCollider.sharedMesh : new Mesh();
 			    _connectionLines[i].BakeMesh(newMesh, false);
 			    lineCollider.transform.position = Vector3.zero;
 			    lineCollider.sharedMesh = newMesh;

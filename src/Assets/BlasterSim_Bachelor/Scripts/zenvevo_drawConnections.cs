@@ -100,7 +100,7 @@ public class zenvevo_drawConnections : MonoBehaviour
 				_connectionLines[i].SetPosition(0, (transform.position + new Vector3( 0, 0, 1.5f)));
 				_connectionLines[i].SetPosition(1, (_connectedCharges[i].transform.position + new Vector3( 0, 0, 1.5f)));
 			
-				Mesh newMesh = new Mesh();
+				Mesh newMesh = lineCollider.sharedMesh != null ? lineCollider.sharedMesh : new Mesh();
 				_connectionLines[i].BakeMesh(newMesh, false);
 				lineCollider.transform.position = Vector3.zero;
 				lineCollider.sharedMesh = newMesh;

@@ -66,6 +66,7 @@ public class zenvevo_rikkoKivi : MonoBehaviour
             if (dist <= _distance)
             {
                 _closestCharge = charge;
+                _distance = dist;
             }
         }
     }
@@ -92,10 +93,10 @@ public class zenvevo_rikkoKivi : MonoBehaviour
 
         for (int i = 0; i < 5; i++)  //Spawn debris
         {
-            Vector3 randDir = new Vector3(Random.Range(1, -1), Random.value, Random.Range(1, -1));
+            Vector3 randDir = new Vector3(Random.Range(1f, -1f), Random.value, Random.Range(1f, -1f));
             GameObject debris = zenvevo_debrisPool.SharedInstance.GetPooledObject();
 
-            Vector3 randPos = new Vector3(Random.Range(1, -1), Random.value, Random.Range(1, -1));
+            Vector3 randPos = new Vector3(Random.Range(1f, -1f), Random.value, Random.Range(1f, -1f));
 
             debris.transform.position = _mesh.transform.position + randPos * Random.Range(-2.5f, 2.5f);
             debris.GetComponent<zenvevo_debris>().SetSize(debrisSize);
@@ -110,6 +111,7 @@ public class zenvevo_rikkoKivi : MonoBehaviour
 
     public void Reset()
     {
+        if (_mesh == null) return;
         _exploded = false;
         _mesh.SetActive(true);
     }

@@ -54,6 +54,7 @@ public class zenvevo_rubble : MonoBehaviour
 
     public void Reset()
     {
+        if (_mesh == null) return;
         Vector3[] vertices = new Vector3[(_size + 1) * (_size + 1)];
         for (int i = 0; i < vertices.Length; i++)
         {
