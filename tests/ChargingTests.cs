@@ -113,10 +113,11 @@ public class ChargingTests : IDisposable
     {
         Game.Do("slider slider_holeAngle 10", "slider slider_holeSize 100", "drag 500 200 500 500", "drag 500 500 700 500", "click zenvevo_toggleViewMode", "frames 1");
         // Each wire's 2D and 3D lines keep one collider mesh from frame to frame.
-        Mesh[] wires = Game.All<MeshCollider>().Select(c => c.sharedMesh).Where(m => m != null).ToArray();
+        Mesh[] Wires() => Game.All<MeshCollider>().Select(c => c.sharedMesh).Where(m => m != null).ToArray();
+        Mesh[] wires = Wires();
         Game.Do("frames 2");
         Assert.Equal(5, wires.Length);
-        Assert.Equal(wires, Game.All<MeshCollider>().Select(c => c.sharedMesh).Where(m => m != null));
+        Assert.Equal(wires, Wires());
 
         Assert.Equal("Camera3D", Camera.main.name);
         Transform hole = Game.Part<Transform>(Hole(0), "_holeMesh"), charge = Game.Part<Transform>(Hole(0), "_chargeMesh");
