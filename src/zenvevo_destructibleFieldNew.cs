@@ -68,18 +68,18 @@ public class zenvevo_destructibleFieldNew : MonoBehaviour
             {
                 for (int z = 0; z < _chunkSize.z; z++)
                 {
-                    var _currentChunk = _chunks[chunk];
+                    var currentChunk = _chunks[chunk];
 
                     var left = pointX - radius - _chunkSize.x * chunk;
                     var right = pointX + radius - _chunkSize.x * chunk;
                     var back = pointZ - radius / 2;
-                    var forward = pointZ + (int)Mathf.RoundToInt(radius * 2);
+                    var forward = pointZ + Mathf.RoundToInt(radius * 2);
 
                     if (x <= right && x >= left && z < forward && z > back && y >= pointY - depth / _voxelSize )
                     {
-                        float nearness = _currentChunk._voxels[x, y, z] + (x - Mathf.Abs(x - pointX / _chunkSize.x) / radius / 15f);
+                        float nearness = currentChunk._voxels[x, y, z] + (x - Mathf.Abs(x - pointX / _chunkSize.x) / radius / 15f);
 
-                        _currentChunk.EditVoxel(Mathf.Clamp(x, 0, _chunkSize.x), Mathf.Clamp(y, 0, _chunkSize.y), Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle * Mathf.Deg2Rad) * y / 2f), 0, _chunkSize.z), nearness);
+                        currentChunk.EditVoxel(Mathf.Clamp(x, 0, _chunkSize.x), Mathf.Clamp(y, 0, _chunkSize.y), Mathf.Clamp(z + Mathf.RoundToInt(_voxelSize / 2f + (6 * angle / 30)) - Mathf.FloorToInt(Mathf.Sin(angle * Mathf.Deg2Rad) * y / 2f), 0, _chunkSize.z), nearness);
 
                         if (right > _chunkSize.x)
                         {

@@ -17,39 +17,39 @@ public class zenvevo_fileSystemNew : MonoBehaviour
 
         zenvevo_ChargeNew[] charges = FindObjectsOfType<zenvevo_ChargeNew>();
 
-        struct_chargeNew[] scharges = new struct_chargeNew[charges.Length];
+        struct_chargeNew[] chargesSave = new struct_chargeNew[charges.Length];
 
         for (int i = 0; i < charges.Length; i++)
         {
-            scharges[i] = new struct_chargeNew();
-            scharges[i]._index = charges[i].index;
-            scharges[i]._selected = charges[i]._selected;
-            scharges[i]._diameter = charges[i]._diameter;
-            scharges[i]._length = charges[i]._length;
-            scharges[i]._explosionAmount = charges[i]._explosiveLength;
-            scharges[i]._angle = charges[i]._angle;
-            scharges[i]._position3d = charges[i]._position3d;
-            scharges[i]._position = charges[i].transform.position;
-            scharges[i]._delay = charges[i]._delay;
-            scharges[i]._totalDelay = charges[i]._totalDelay;
-            scharges[i]._connectedCharges = charges[i]._connectedCharges;
-            scharges[i]._connected = charges[i]._connected;
-            scharges[i]._connectedIndexes = new int[] { -1, -1, -1, -1, -1, -1 };
+            chargesSave[i] = new struct_chargeNew();
+            chargesSave[i]._index = charges[i].index;
+            chargesSave[i]._selected = charges[i]._selected;
+            chargesSave[i]._diameter = charges[i]._diameter;
+            chargesSave[i]._length = charges[i]._length;
+            chargesSave[i]._explosionAmount = charges[i]._explosiveLength;
+            chargesSave[i]._angle = charges[i]._angle;
+            chargesSave[i]._position3d = charges[i]._position3d;
+            chargesSave[i]._position = charges[i].transform.position;
+            chargesSave[i]._delay = charges[i]._delay;
+            chargesSave[i]._totalDelay = charges[i]._totalDelay;
+            chargesSave[i]._connectedCharges = charges[i]._connectedCharges;
+            chargesSave[i]._connected = charges[i]._connected;
+            chargesSave[i]._connectedIndexes = new int[] { -1, -1, -1, -1, -1, -1 };
             for (int j = 0; j < charges[i]._connectedCharges.Count; j++)
             {
                 if (charges[i]._connectedCharges[j] != null)
                 {
-                    scharges[i]._connectedIndexes[j] = charges[i]._connectedCharges[j].index;
+                    chargesSave[i]._connectedIndexes[j] = charges[i]._connectedCharges[j].index;
                 }
                 else
                 {
-                    scharges[i]._connectedIndexes[j] = -1;
+                    chargesSave[i]._connectedIndexes[j] = -1;
                 }
             }
         }
 
         SaveFileNew save = new SaveFileNew();
-        save._charges = scharges;
+        save._charges = chargesSave;
         save._timeScale = Time.timeScale;
         save._camera2dPos = camera2dPos;
         save._camera2dSize = camera2dSize;
@@ -70,7 +70,7 @@ public class zenvevo_fileSystemNew : MonoBehaviour
             }
         }
 
-        string updatedData = JsonUtility.ToJson(save, true);
+        string jsonData = JsonUtility.ToJson(save, true);
 
         FileBrowser.SetFilters(false, new FileBrowser.Filter("JSON", ".json"));
         FileBrowser.SetDefaultFilter(".json");
@@ -79,7 +79,7 @@ public class zenvevo_fileSystemNew : MonoBehaviour
         FileBrowser.ShowSaveDialog((path) =>
         {
             Debug.Log("Selected " + path);
-            File.WriteAllText(path, updatedData);
+            File.WriteAllText(path, jsonData);
         }, () =>
         {
             Debug.Log("Cancelled");
@@ -197,9 +197,9 @@ public class zenvevo_fileSystemNew : MonoBehaviour
             chargeCreator._chargeList.Add(ch);
         }
 
-        GameObject bl = Instantiate(chargeCreator._blasterPrefab);
-        zenvevo_blasterNew blaster = bl.GetComponent<zenvevo_blasterNew>();
-        bl.transform.parent = container.transform;
+        GameObject blasterObject = Instantiate(chargeCreator._blasterPrefab);
+        zenvevo_blasterNew blaster = blasterObject.GetComponent<zenvevo_blasterNew>();
+        blasterObject.transform.parent = container.transform;
 
         for (int i = 0; i < chargeCreator._chargeList.Count; i++)
         {

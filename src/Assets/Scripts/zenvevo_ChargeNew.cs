@@ -69,21 +69,21 @@ public class zenvevo_ChargeNew : MonoBehaviour {
     private void InitLineRenderers()
     {
         _connectionLines = new LineRenderer[6];
-        GameObject gameObject = new GameObject();
-        gameObject.transform.parent = transform;
-        gameObject.transform.name = "Linerenderer Container";
-        for (int i = 0; i < 6; i++)
+        GameObject lineContainer = new GameObject();
+        lineContainer.transform.parent = transform;
+        lineContainer.transform.name = "Linerenderer Container";
+        for (int i = 0; i < _connectionLines.Length; i++)
         {
 			linemesh[i] = new Mesh();
-            GameObject gameObject2 = new GameObject();
-            gameObject2.transform.parent = gameObject.transform;
-            gameObject2.transform.name = "Linerenderer";
-            _connectionLines[i] = gameObject2.AddComponent<LineRenderer>();
+            GameObject container = new GameObject();
+            container.transform.parent = lineContainer.transform;
+            container.transform.name = "Linerenderer";
+            _connectionLines[i] = container.AddComponent<LineRenderer>();
             _connectionLines[i].widthMultiplier = 0.5f;
             _connectionLines[i].material = _lineRendererMaterial;
             _connectionLines[i].alignment = LineAlignment.TransformZ;
             _connectionLines[i].enabled = false;
-            gameObject2.AddComponent<MeshCollider>();
+            container.AddComponent<MeshCollider>();
         }
     }
 
@@ -94,19 +94,19 @@ public class zenvevo_ChargeNew : MonoBehaviour {
             RaycastHit hitInfo;
             if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hitInfo))
             {
-                zenvevo_ChargeNew zenvevo_ChargeNew = hitInfo.transform.GetComponent<zenvevo_ChargeNew>();
-                if (zenvevo_ChargeNew == null)
+                zenvevo_ChargeNew charge = hitInfo.transform.GetComponent<zenvevo_ChargeNew>();
+                if (charge == null)
                 {
-                    zenvevo_ChargeNew = hitInfo.transform.GetComponentInParent<zenvevo_ChargeNew>();
+                    charge = hitInfo.transform.GetComponentInParent<zenvevo_ChargeNew>();
                     Debug.Log("Checking if parent has a charge component");
                 }
-                if (zenvevo_ChargeNew != null && hitInfo.transform.gameObject != gameObject && zenvevo_ChargeNew != this)
+                if (charge != null && hitInfo.transform.gameObject != gameObject && charge != this)
                 {
-                    if (!_connectedCharges.Contains(zenvevo_ChargeNew) && !zenvevo_ChargeNew._connectedCharges.Contains(this))
+                    if (!_connectedCharges.Contains(charge) && !charge._connectedCharges.Contains(this))
                     {
                         if (_connectedCharges.Count < 5)
                         {
-                            _connectedCharges.Add(zenvevo_ChargeNew);
+                            _connectedCharges.Add(charge);
                             Debug.Log("Connected");
                         }
                         else
@@ -116,7 +116,7 @@ public class zenvevo_ChargeNew : MonoBehaviour {
                                 if (_connectedCharges[i] == null)
                                 {
                                     _connectedCharges.RemoveAt(i);
-                                    _connectedCharges.Insert(i, zenvevo_ChargeNew);
+                                    _connectedCharges.Insert(i, charge);
                                     Debug.Log("Connected");
                                     break;
                                 }
@@ -134,11 +134,11 @@ public class zenvevo_ChargeNew : MonoBehaviour {
                 }
             }
             _connectingCharges = false;
-            zenvevo_blasterNew zenvevo_blasterNew = FindObjectOfType<zenvevo_blasterNew>();
-            if (zenvevo_blasterNew && zenvevo_blasterNew._connectedCharge)
+            zenvevo_blasterNew blaster = FindObjectOfType<zenvevo_blasterNew>();
+            if (blaster && blaster._connectedCharge)
             {
-                zenvevo_blasterNew._connectedCharge.CheckConnection();
-                zenvevo_blasterNew._connectedCharge.CalculateDelay();
+                blaster._connectedCharge.CheckConnection();
+                blaster._connectedCharge.CalculateDelay();
             }
         }
     }
@@ -164,15 +164,15 @@ public class zenvevo_ChargeNew : MonoBehaviour {
         }
         for (int i = 0; i < _connectedCharges.Count; i++)
         {
-            MeshCollider component = _connectionLines[i].GetComponent<MeshCollider>();
+            MeshCollider collider = _connectionLines[i].GetComponent<MeshCollider>();
             if (_connectedCharges[i] != null)
             {
                 _connectionLines[i].enabled = true;
                 _connectionLines[i].SetPosition(0, transform.position + Vector3.forward * 1.5f);
                 _connectionLines[i].SetPosition(1, _connectedCharges[i].transform.position + Vector3.forward * 1.5f);
                 _connectionLines[i].BakeMesh(linemesh[i], false);
-                component.transform.position = Vector3.zero;
-                component.sharedMesh = linemesh[i];
+                collider.transform.position = Vector3.zero;
+                collider.sharedMesh = linemesh[i];
             }
             else
             {
@@ -246,9 +246,9 @@ public class zenvevo_ChargeNew : MonoBehaviour {
 	
 	internal static void SpawnDebris(Transform transform, Vector3 _position3d, float _length, float _explosiveLength, float _angle, float _force)
     {
-        float l = _length - (_length * (_explosiveLength / 100f));
-        l = Mathf.Clamp(l, 0, _length);
-        Vector3 e = (Vector3.up + transform.forward * (_angle / 30f));
+        float newLength = _length - (_length * (_explosiveLength / 100f));
+        newLength = Mathf.Clamp(newLength, 0, _length);
+        Vector3 direction = (Vector3.up + transform.forward * (_angle / 30f));
         
         float debrisSize = 0.5f / _force;
         debrisSize *= Random.Range(0.5f, 1.5f);
@@ -262,26 +262,26 @@ public class zenvevo_ChargeNew : MonoBehaviour {
             if (pooledDebris != null)
             {
                 Vector3 force;
-                if (l <= 0.5f && i <= amount / 2)
+                if (newLength <= 0.5f && i <= amount / 2)
                 {
                     force = Vector3.Normalize(Vector3.up + Vector3.left * Random.Range(-0.25f, 0.25f) + Vector3.forward * Random.Range(-0.25f, 0.25f) + Vector3.up * Random.Range(-0.25f, 0.25f));
                 }
                 else
                 {
-                    force = Vector3.Normalize(e + Vector3.left * Random.Range(-0.5f, 0.5f) + Vector3.forward * Random.Range(-0.5f, 0.5f) + Vector3.up * Random.Range(-0.5f, 0.5f));
+                    force = Vector3.Normalize(direction + Vector3.left * Random.Range(-0.5f, 0.5f) + Vector3.forward * Random.Range(-0.5f, 0.5f) + Vector3.up * Random.Range(-0.5f, 0.5f));
                 }
                
                 pooledDebris.SetActive(true);
-                Vector3 direction = new Vector3(UnityEngine.Random.value, (UnityEngine.Random.value * 2f), UnityEngine.Random.value);
-                pooledDebris.transform.position = _position3d + direction * UnityEngine.Random.Range(-2.5f, 2.5f);
+                Vector3 debrisOffset = new Vector3(Random.value, Random.value * 2f, Random.value);
+                pooledDebris.transform.position = _position3d + debrisOffset * Random.Range(-2.5f, 2.5f);
                 pooledDebris.GetComponent<zenvevo_debris>().SetSize(debrisSize);
 
-                Rigidbody component = pooledDebris.GetComponent<Rigidbody>();
-                component.velocity = Vector3.zero;
-                component.rotation = Quaternion.identity;
-                component.AddForce(force * 3500f, ForceMode.Impulse);
-                Vector3 torque = new Vector3(Random.Range(-1f, 1f), (Random.Range(-1f, 1f)), (Random.Range(-1f, 1f)));
-                component.AddTorque((force + torque) * 7500f);
+                Rigidbody rb = pooledDebris.GetComponent<Rigidbody>();
+                rb.velocity = Vector3.zero;
+                rb.rotation = Quaternion.identity;
+                rb.AddForce(force * 3500f, ForceMode.Impulse);
+                Vector3 torque = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f));
+                rb.AddTorque((force + torque) * 7500f);
             }
         }
     }

@@ -53,7 +53,7 @@ public class zenvevo_ChargeSettings : MonoBehaviour {
     }
 	
 	void Update () {
-        UpateTexts();
+        UpdateTexts();
         UpdateLocation();
     }
 
@@ -142,7 +142,7 @@ public class zenvevo_ChargeSettings : MonoBehaviour {
         chargeCreator._delay = value;
     }
 
-    private void UpateTexts()
+    private void UpdateTexts()
     {
         gridTextX.text = chargeCreator._gridSize.x.ToString() + " m";
         gridTextY.text = chargeCreator._gridSize.y.ToString() + " m";
@@ -213,10 +213,10 @@ public class zenvevo_ChargeSettings : MonoBehaviour {
         {
             charge._delay = chargeCreator._delay;
         }
-        var zenvevo_blasterNew = FindObjectOfType<zenvevo_blasterNew>();
-        if (zenvevo_blasterNew && zenvevo_blasterNew._connectedCharge)
+        var blaster = FindObjectOfType<zenvevo_blasterNew>();
+        if (blaster && blaster._connectedCharge)
         {
-            zenvevo_blasterNew._connectedCharge.CalculateDelay();
+            blaster._connectedCharge.CalculateDelay();
         }
     }
     

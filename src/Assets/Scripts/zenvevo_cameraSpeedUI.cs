@@ -24,8 +24,8 @@ public class zenvevo_cameraSpeedUI : MonoBehaviour
             return;
         }
         _container.SetActive(true);
-        float _speed = Mathf.Round(_cameraController.GetSpeed() * 10f) / 10f;
-        _speed = Mathf.Clamp(_speed, 0.1f, 20f);
-        _speedText.text = _speed.ToString();
+        float speed = Mathf.Round(_cameraController.GetSpeed() * 10f) / 10f;
+        speed = Mathf.Clamp(speed, 0.1f, 20f);
+        _speedText.text = speed.ToString();
     }
 }

@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class zenvevo_togglePreview : MonoBehaviour
 {
-    private zenvevo_preview _settings;
+    private zenvevo_preview _preview;
     void Start()
     {
-        _settings = FindObjectOfType<zenvevo_preview>();
+        _preview = FindObjectOfType<zenvevo_preview>();
     }
     public void TogglePreview()
     {
-        _settings._visible = !_settings._visible;
+        _preview._visible = !_preview._visible;
     }
 }

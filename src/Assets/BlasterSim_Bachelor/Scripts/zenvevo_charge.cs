@@ -302,11 +302,11 @@ public class zenvevo_charge : MonoBehaviour
 
                 Rigidbody rb = debris.GetComponent<Rigidbody>();
                 rb.AddForce(directionNew * 7500, ForceMode.Impulse);
-                Vector3 j = new Vector3(
+                Vector3 torque = new Vector3(
                 Random.Range(-1f, 1f),
                 Random.Range(-1f, 1f),
                 Random.Range(-1f, 1f));
-                rb.AddTorque((directionNew + j) * 7500);
+                rb.AddTorque((directionNew + torque) * 7500);
             }
         }
     }
@@ -345,8 +345,8 @@ public class zenvevo_charge : MonoBehaviour
     //Formula to calculate the blast effect of the charge
     private void CalculateEffect(out int radius, out int length)
     {
-        float formula = (1522.50f);
-        float result = _explosiveAmount * _length / 100 * _diameter / formula;
+        float maxCharge = 1522.50f;
+        float result = _explosiveAmount * _length / 100 * _diameter / maxCharge;
 
         if (result >= 0.9f && result <= 1.1f)
         {

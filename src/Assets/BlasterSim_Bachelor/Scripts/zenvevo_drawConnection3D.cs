@@ -50,7 +50,7 @@ public class zenvevo_drawConnection3D : MonoBehaviour
 
 	    float width = 0.125f;
 
-	    for (int i = 0; i < 6; i++)
+	    for (int i = 0; i < _connectionLines.Length; i++)
 	    {
 		    GameObject container = new GameObject();
 		    container.transform.parent = lineContainer.transform;

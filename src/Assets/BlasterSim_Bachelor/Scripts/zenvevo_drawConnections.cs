@@ -30,7 +30,7 @@ public class zenvevo_drawConnections : MonoBehaviour
 
 		float width = 0.125f;
 
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < _connectionLines.Length; i++)
 		{
 			GameObject container = new GameObject();
 			container.transform.parent = lineContainer.transform;

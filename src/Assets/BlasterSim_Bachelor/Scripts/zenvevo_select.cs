@@ -62,7 +62,7 @@ public class zenvevo_select : MonoBehaviour
     }
     private void CheckSelection()
     {
-        int charsSelected = 0;
+        int chargesSelected = 0;
         if(charges.Length == 0)
         {
             Debug.Log("No holes found");
@@ -73,16 +73,16 @@ public class zenvevo_select : MonoBehaviour
         {
             zenvevo_charge _charge = charges[i].GetComponent<zenvevo_charge>();
             zenvevo_charge3Dview _3dview = charges[i].GetComponentInParent<zenvevo_charge3Dview>();
-            Vector3 direction = new Vector3(charges[i].transform.position.x, charges[i].transform.position.y, 0);
+            Vector3 chargePos = new Vector3(charges[i].transform.position.x, charges[i].transform.position.y, 0);
             if (_3dview && _gameManager.GetViewMode() == ViewMode.view3D)
             {
-                direction = charges[i]._position3d;
+                chargePos = charges[i]._position3d;
             }
             
-            if (selection.Contains(Camera.main.WorldToScreenPoint(direction), true))
+            if (selection.Contains(Camera.main.WorldToScreenPoint(chargePos), true))
             {
                 _charge._selected = true;
-                charsSelected++;
+                chargesSelected++;
             }
             else
             {
@@ -90,7 +90,7 @@ public class zenvevo_select : MonoBehaviour
             }
 
         }
-        Debug.Log(charsSelected + " holes selected");
+        Debug.Log(chargesSelected + " holes selected");
     }
     private void InitStyle()
     {

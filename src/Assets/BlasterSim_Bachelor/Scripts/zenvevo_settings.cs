@@ -109,11 +109,11 @@ public class zenvevo_settings : MonoBehaviour
     }
     public Vector2 GetAmount()
     {
-        return new Vector3(slider_amountX.value, slider_amountY.value);
+        return new Vector2(slider_amountX.value, slider_amountY.value);
     }
     public Vector2 GetDistance()
     {
-        return new Vector3(slider_distanceX.value, slider_distanceY.value);
+        return new Vector2(slider_distanceX.value, slider_distanceY.value);
     }
     public void SetAmount(int x, int y)
     {
@@ -150,9 +150,9 @@ public class zenvevo_settings : MonoBehaviour
     }
     private void InitDropdown()
     {
-        List<string> _types = new List<string>(System.Enum.GetNames(typeof(ChargeType)));
+        List<string> types = new List<string>(System.Enum.GetNames(typeof(ChargeType)));
         dropdown_chargeType.ClearOptions();
-        dropdown_chargeType.AddOptions(_types);
+        dropdown_chargeType.AddOptions(types);
     }
     private void OnChargeCountChange()
     {
@@ -351,8 +351,8 @@ public class zenvevo_settings : MonoBehaviour
         text_holeLength.text = (Mathf.Floor(slider_holeLength.value * 10f)/10f).ToString() + " m";
         text_holeAngle.text = Mathf.FloorToInt(slider_holeAngle.value).ToString() + " °";
         text_delay.text = Mathf.FloorToInt(slider_delay.value).ToString() + " ms";
-        float explosiveText = (slider_explosiveAmount.value / 100f) * slider_holeLength.value;
-        text_explosiveAmount.text = (Mathf.Floor(explosiveText * 10f) / 10f).ToString() + " m";
+        float explosiveLength = (slider_explosiveAmount.value / 100f) * slider_holeLength.value;
+        text_explosiveAmount.text = (Mathf.Floor(explosiveLength * 10f) / 10f).ToString() + " m";
         
     }
     public float GetDelayValue()

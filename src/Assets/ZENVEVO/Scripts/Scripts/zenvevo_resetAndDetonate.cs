@@ -32,15 +32,15 @@ public class zenvevo_resetAndDetonate : MonoBehaviour
 
     void Detonate()
     {
-        zenvevo_chargeBlasting[] stratbois = FindObjectsOfType<zenvevo_chargeBlasting>();
-        zenvevo_ChargeNew[] chargeses = FindObjectsOfType<zenvevo_ChargeNew>();
+        zenvevo_chargeBlasting[] blastingCharges = FindObjectsOfType<zenvevo_chargeBlasting>();
+        zenvevo_ChargeNew[] charges = FindObjectsOfType<zenvevo_ChargeNew>();
 
-        foreach (zenvevo_chargeBlasting s in stratbois)
+        foreach (zenvevo_chargeBlasting blastingCharge in blastingCharges)
         {
-            s.StartExplode();
+            blastingCharge.StartExplode();
         }
 
-        foreach (zenvevo_ChargeNew c in chargeses)
+        foreach (zenvevo_ChargeNew c in charges)
         {
             c.StartExplode();
         }
@@ -48,10 +48,10 @@ public class zenvevo_resetAndDetonate : MonoBehaviour
 
     void Reset()
     {
-        zenvevo_chargeBlasting[] stratbois = FindObjectsOfType<zenvevo_chargeBlasting>();
-        zenvevo_ChargeNew[] chargeses = FindObjectsOfType<zenvevo_ChargeNew>();
-        zenvevo_debrisPool debrisPools = FindObjectOfType<zenvevo_debrisPool>();
-        zenvevo_audioPool audioPools = FindObjectOfType<zenvevo_audioPool>();
+        zenvevo_chargeBlasting[] blastingCharges = FindObjectsOfType<zenvevo_chargeBlasting>();
+        zenvevo_ChargeNew[] charges = FindObjectsOfType<zenvevo_ChargeNew>();
+        zenvevo_debrisPool debrisPool = FindObjectOfType<zenvevo_debrisPool>();
+        zenvevo_audioPool audioPool = FindObjectOfType<zenvevo_audioPool>();
 
         ParticleSystem[] particles = FindObjectsOfType<ParticleSystem>();
 
@@ -61,26 +61,26 @@ public class zenvevo_resetAndDetonate : MonoBehaviour
 
         zenvevo_rikkoKivi kivi = FindObjectOfType<zenvevo_rikkoKivi>();
 
-        foreach (zenvevo_chargeBlasting s in stratbois)
+        foreach (zenvevo_chargeBlasting blastingCharge in blastingCharges)
         {
-            s._needReset = false;
-            s.StopAllCoroutines();
+            blastingCharge._needReset = false;
+            blastingCharge.StopAllCoroutines();
         }
 
-        foreach (zenvevo_ChargeNew c in chargeses)
+        foreach (zenvevo_ChargeNew c in charges)
         {
             c._exploded = false;
             c.StopAllCoroutines();
         }
 
-        if (debrisPools)
+        if (debrisPool)
         {
-            debrisPools.DeactivateAll();
+            debrisPool.DeactivateAll();
         }
 
-        if (audioPools)
+        if (audioPool)
         {
-            audioPools.StopAudio();
+            audioPool.StopAudio();
         }
 
         foreach (ParticleSystem p in particles)
